@@ -202,10 +202,10 @@ namespace DorlaNex
 				exportTimer.Stop();
 				Log.WriteLog("\n");
 				Log.WriteLog("Conversion aborted.");
-				System.Diagnostics.Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/BelvoTo/PSTWizard/SavingLog.txt");
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/BelvoTo/PSTWizard/SavingLog.txt") { UseShellExecute = true });
 				if (variables.destination != null)
 				{
-					System.Diagnostics.Process.Start(variables.destination);
+					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(variables.destination) { UseShellExecute = true });
 				}
 				variables.destination = null;
 			}
@@ -231,10 +231,10 @@ namespace DorlaNex
 				Back.Hidden = false;
 				Log.WriteLog("\n");
 				Log.WriteLog("Conversion completed successfully");
-				System.Diagnostics.Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/BelvoTo/PSTWizard/SavingLog.txt");
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/BelvoTo/PSTWizard/SavingLog.txt") { UseShellExecute = true });
 				if (variables.destination != null)
 				{
-					System.Diagnostics.Process.Start(variables.destination);
+					System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(variables.destination) { UseShellExecute = true });
 				}
 				variables.destination = null;
 			}
@@ -1209,7 +1209,7 @@ namespace DorlaNex
 
 		partial void appPassClick(NSObject sender)
 		{
-			System.Diagnostics.Process.Start("https://www.belvoto.example/help/mail-settings.html");
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.belvoto.example/help/mail-settings.html") { UseShellExecute = true });
 		}
 
 		partial void BackClick(NSObject sender)
@@ -1285,7 +1285,7 @@ namespace DorlaNex
 
 		partial void buyBtn(NSObject sender)
 		{
-			System.Diagnostics.Process.Start("https://www.belvoto.example/outlook-export/");
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.belvoto.example/outlook-export/") { UseShellExecute = true });
 		}
 
 		partial void embedAttachClick(NSObject sender)
@@ -1510,7 +1510,7 @@ namespace DorlaNex
 
 		partial void helpBtn(NSObject sender)
 		{
-			System.Diagnostics.Process.Start("https://www.belvoto.example/outlook-export/");
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.belvoto.example/outlook-export/") { UseShellExecute = true });
 		}
 
 		partial void NextButtonClick(NSObject sender)
@@ -1714,12 +1714,12 @@ namespace DorlaNex
 
 		partial void supportBtn(NSObject sender)
 		{
-			System.Diagnostics.Process.Start("https://www.belvoto.example/support/");
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://www.belvoto.example/support/") { UseShellExecute = true });
 		}
 
 		partial void viewReportClick(NSObject sender)
 		{
-			System.Diagnostics.Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/BelvoTo/PSTWizard/SavingLog.txt");
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/BelvoTo/PSTWizard/SavingLog.txt") { UseShellExecute = true });
 		}
 	}
 }

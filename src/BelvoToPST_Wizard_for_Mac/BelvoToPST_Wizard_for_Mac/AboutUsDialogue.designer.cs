@@ -1,0 +1,29 @@
+// WARNING
+//
+// This file has been generated automatically by Visual Studio to store outlets and
+// actions made in the UI designer. If it is removed, they will be lost.
+// Manual changes to this file may not be handled correctly.
+//
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace DorlaNex
+{
+	[Register ("AboutUsDialogue")]
+	partial class AboutUsDialogue
+	{
+		[Outlet]
+		AppKit.NSTextField productName { get; set; }
+
+		[Action ("closeClick:")]
+		partial void closeClick (Foundation.NSObject sender);
+
+		void ReleaseDesignerOutlets ()
+		{
+			if (productName != null) {
+				productName.Dispose ();
+				productName = null;
+			}
+		}
+	}
+}

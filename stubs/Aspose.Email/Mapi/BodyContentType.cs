@@ -1,0 +1,10 @@
+// Replaces Aspose.Email's BodyContentType: which body a message item carries.
+namespace Aspose.Email.Mapi
+{
+	public enum BodyContentType
+	{
+		PlainText,
+		Html,
+		Rtf
+	}
+}
