@@ -1979,8 +1979,8 @@ namespace DorlaNex
 					if (tocc.Length > 0)
 					{
 						tocc = tocc.Replace("&", "&amp;");
-						string temp1 = "<<OPFContactCopyBusinessState";
-						string temp2 = "</<OPFContactCopyBusinessState>";
+						string temp1 = "<OPFContactCopyBusinessState";
+						string temp2 = "</OPFContactCopyBusinessState>";
 						int index = str.IndexOf(temp1, 0);
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;

@@ -259,6 +259,7 @@ namespace BelvoToPST.Tests
 					Assert.Contains (archive.Entries, e => e.Name == "figures.txt");
 					var contacts = System.Xml.Linq.XDocument.Parse (new StreamReader (archive.Entries.Single (e => e.Name == "Contacts.xml").Open ()).ReadToEnd ());
 					Assert.Contains ("John", contacts.ToString ());
+					Assert.Equal ("Greater London", contacts.Descendants ("OPFContactCopyBusinessState").Single ().Value);
 				}
 			}
 		}
