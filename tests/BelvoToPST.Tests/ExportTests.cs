@@ -61,6 +61,8 @@ namespace BelvoToPST.Tests
 				List<string> shown = app.Show ();
 				Assert.Contains ("button Back \"Back\"", shown);
 				Assert.Contains ("button viewReport \"View Report\"", shown);
+				Assert.Contains ("label totalFiles \"Total file(s) exported : 1\"", shown);
+				Assert.Contains (shown, l => l.EndsWith ("sample.pst | 3 | 0 | 0 | 0 | Completed"));
 				string log = File.ReadAllText (Path.Combine (app.Desktop, "BelvoTo/PSTWizard/SavingLog.txt"));
 				Assert.Contains ("Saving Type : EML", log);
 				Assert.Contains ("Converted Count : 2", log);
@@ -300,7 +302,7 @@ namespace BelvoToPST.Tests
 		{
 			using (var app = new App ())
 			{
-				for (int folder = 0; folder < 8; folder++)
+				for (int folder = 0; folder < 24; folder++)
 				{
 					string sample = Path.Combine (app.Home, "big/Folder" + folder);
 					Directory.CreateDirectory (sample);
@@ -317,7 +319,7 @@ namespace BelvoToPST.Tests
 				app.WaitFor ("alert: Aborted | Are you sure");
 				app.WaitFor ("alert: Aborted | Conversion process is aborted.");
 				Assert.Contains ("button Back \"Back\"", app.Show ());
-				Assert.True (App.Files (app.Out, "*.pdf").Length < 200);
+				Assert.True (App.Files (app.Out, "*.pdf").Length < 600);
 				Assert.Contains ("Conversion aborted.", File.ReadAllText (Path.Combine (app.Desktop, "BelvoTo/PSTWizard/SavingLog.txt")));
 			}
 		}

@@ -1,4 +1,6 @@
-// Stands in for the macOS host (Xamarin.Mac): AppKit.NSAlert, NSAlertStyle, NSImage and NSImageName; an alert prints itself and answers its first button.
+// Stands in for the macOS host (Xamarin.Mac): AppKit.NSAlert, NSAlertStyle, NSImage and NSImageName; an alert prints itself,
+// stays up about a second and a half while main-thread work runs (as AppKit's modal loop does), then answers its first button.
+// Called off the main thread it answers at once.
 using System;
 using Foundation;
 
@@ -39,6 +41,10 @@ namespace AppKit
 		public nint RunModal ()
 		{
 			Console.Out.Write ("alert: " + ConsoleHost.OneLine (MessageText) + " | " + ConsoleHost.OneLine (InformativeText) + "\n");
+			if (MainLoop.IsMainThread)
+			{
+				MainLoop.Wait (1.5);
+			}
 			return 1000;
 		}
 	}

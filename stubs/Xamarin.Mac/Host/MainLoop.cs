@@ -19,6 +19,8 @@ namespace AppKit
 			queue.Add (action);
 		}
 
+		public static bool IsMainThread => Environment.CurrentManagedThreadId == mainThread;
+
 		// Makes the calling thread the main thread and starts reading standard input on a background thread.
 		public static void Start ()
 		{
@@ -59,11 +61,10 @@ namespace AppKit
 			}
 		}
 
-		// Runs posted work for the given time; input lines that arrive meanwhile wait their turn.
+		// Runs posted work for the given time (also inside a modal alert); input lines that arrive meanwhile wait their turn, in order.
 		public static void Wait (double seconds)
 		{
 			DateTime end = DateTime.UtcNow.AddSeconds (seconds);
-			List<object> later = new List<object> ();
 			TimeSpan left;
 			while ((left = end - DateTime.UtcNow) > TimeSpan.Zero)
 			{
@@ -75,13 +76,9 @@ namespace AppKit
 					}
 					else
 					{
-						later.Add (item);
+						held.Enqueue (item);
 					}
 				}
-			}
-			foreach (object item in later)
-			{
-				held.Enqueue (item);
 			}
 		}
 
