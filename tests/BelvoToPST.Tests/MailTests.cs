@@ -1,20 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading;
-using Aspose.Email.Clients;
-using Aspose.Email.Clients.Exchange.WebService;
-using Aspose.Email.Storage.Pst;
-using DorlaNex;
 using Xunit;
 
 namespace BelvoToPST.Tests
 {
-	// The upload jobs: IMAP against a dovecot started here, Office 365 against the stand-in mailbox, Gmail unreachable.
+	// The upload jobs: IMAP against a dovecot started here, Office 365 signed in through the sign-in stand-in into the stand-in mailbox, Gmail unreachable.
 	public class MailTests
 	{
 		sealed class Dovecot : IDisposable
@@ -115,33 +109,20 @@ namespace BelvoToPST.Tests
 		}
 
 		[Fact]
-		public void Office365ExportMakesTheFoldersAndFilesInTheMailbox ()
+		public void Office365SignsInAndUploadsIntoTheMailbox ()
 		{
-			string home = Environment.GetEnvironmentVariable ("HOME");
-			string test = Directory.CreateTempSubdirectory ("belvoto-o365").FullName;
-			Environment.SetEnvironmentVariable ("HOME", test);
-			try
+			using (var app = new App ())
 			{
-				string pst = Path.Combine (test, "sample.pst");
-				ZipFile.CreateFromDirectory (Path.Combine (App.Root, "tests/data/sample"), pst);
-				variables.selectedFiles.Clear ();
-				foreach (FolderInfo folder in PersonalStorage.FromFile (pst).RootFolder.GetSubFolders ())
-				{
-					variables.selectedFiles.Add (new Node (folder.DisplayName, "sample\\" + folder.DisplayName, folder.RetrieveFullPath (), folder.ContentCount, "pstdir", pst, folder.ContainerClass));
-				}
-				variables.selectedPST = new List<string> { pst };
-				variables.exportType = "Office 365";
-				variables.rootname = "BelvoTo_test";
-				variables.backupeWSClient = EWSClient.GetEWSClient ("https://outlook.office365.com/ews/exchange.asmx", new OAuthNetworkCredential ("token"));
-				Export.savetoo365 ();
-				string[] mails = Directory.GetFiles (Path.Combine (test, "ExchangeMailbox"), "*.eml", SearchOption.AllDirectories);
-				Assert.Contains (mails, m => m.Contains ("/BelvoTo_test/Inbox/") && File.ReadAllText (m).Contains ("Subject: Welcome"));
-				Assert.Contains (mails, m => m.Contains ("/BelvoTo_test/Sent/") && File.ReadAllText (m).Contains ("Subject: Re: Welcome"));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable ("HOME", home);
-				variables.selectedFiles.Clear ();
+				app.ToOptions (app.Pst ("sample"));
+				app.Send ("choose exportType Office 365");
+				app.Send ("click Export");
+				app.WaitFor ("sign in: https://outlook.office365.com/EWS.AccessAsUser.All");
+				app.WaitFor ("alert: Conversion Completed");
+				Assert.Contains ("progress exportProgress \"1/1\"", app.Show ());
+				string[] mails = App.Files (Path.Combine (app.Home, "ExchangeMailbox"), "*.eml");
+				Assert.Contains (mails, m => m.Contains ("/Inbox/") && File.ReadAllText (m).Contains ("Subject: Welcome"));
+				Assert.Contains (mails, m => m.Contains ("/Inbox/") && File.ReadAllText (m).Contains ("Subject: Quarterly report"));
+				Assert.All (mails, m => Assert.Matches ("/ExchangeMailbox/BelvoTo_[^/]*/", m));
 			}
 		}
 	}

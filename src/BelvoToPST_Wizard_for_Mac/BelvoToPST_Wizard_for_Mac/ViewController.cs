@@ -537,7 +537,7 @@ namespace DorlaNex
 					exportTimer = new System.Timers.Timer() { Interval = 1000, Enabled = true };
 					exportTimer.Elapsed += new ElapsedEventHandler(exportTimer_Elapsed);
 					exportTimer.Start();
-					exportProgress.MaxValue = variables.selectedFiles.Count;
+					exportProgress.MaxValue = variables.selectedPST.Count;
 					if (exportbgw.IsBusy == false)
 					{
 						exportbgw.RunWorkerAsync();
