@@ -85,6 +85,7 @@ namespace DorlaNex
 						}
 						pstStorage = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(node.PST, false);
 						getmessages(pstStorage.RootFolder.GetSubFolders(), node, pstStorage, destPath);
+						pstStorage.Dispose ();
 						if (variables.stopExport) {
 							variables.exportStatus = "Aborted";
 							break;
@@ -166,7 +167,8 @@ namespace DorlaNex
 										getmboxmessages (pstfolders, node, pstStorage, ext_file_path, storage);
 									}
 								}
-							} catch (Exception) {
+							} catch (Exception e) {
+								Log.WriteLog ("Folder : " + node.FullPath + " not converted : " + e.Message);
 							}
 						} else if (variables.exportType == "Thunderbird") {
 							string destPath = null;
@@ -190,10 +192,12 @@ namespace DorlaNex
 										}
 									} catch (Exception e) {
 										Console.WriteLine (e);
+										Log.WriteLog ("Folder : " + node.FullPath + " not converted : " + e.Message);
 									}
 								}
 							}
 						}
+						pstStorage.Dispose ();
 						if (variables.stopExport) {
 							variables.exportStatus = "Aborted";
 							break;
@@ -403,6 +407,7 @@ namespace DorlaNex
 													if (variables.productType == "1")
 														WaterMarkPdf (filePath);
 												} catch {
+													pdf.Close ();
 													continue;
 												}
 											}
@@ -767,6 +772,7 @@ namespace DorlaNex
 						{
 							getcalendars(pstfolders, node, pstStorage, destPath);
 						}
+						pstStorage.Dispose ();
 						if (variables.stopExport) {
 							break;
 						}
@@ -897,7 +903,7 @@ namespace DorlaNex
 										continue;
 									}
 									string invalidFileNameChars = "";
-									invalidFileNameChars = calendar.Subject;
+									invalidFileNameChars = calendar.Subject ?? "";
 									foreach (Char invalidFileNameChar in Path.GetInvalidFileNameChars()) {
 										invalidFileNameChars = invalidFileNameChars.Replace((invalidFileNameChar).ToString (), "_");
 									}
@@ -992,6 +998,8 @@ namespace DorlaNex
 								} 
 							} catch (Exception e) {
 								Console.WriteLine (e);
+								Log.WriteLog ("Folder : " + node.FullPath + " not converted : " + e.Message);
+								continue;
 							}
 							int count = 0;
 							foreach (string tostring in node.Tag.Split ("\\")) {
@@ -1064,6 +1072,7 @@ namespace DorlaNex
 						}
 						pstStorage = Aspose.Email.Storage.Pst.PersonalStorage.FromFile (pstfile, false);
 						getmessagesPST (pstStorage.RootFolder.GetSubFolders(), node, pstStorage , finalInfo);
+						pstStorage.Dispose ();
 						if (variables.stopExport) {
 							variables.exportStatus = "Aborted";
 							break;
@@ -1220,11 +1229,13 @@ namespace DorlaNex
 									mailMessage = mapiMessage.ToMailMessage (options);
 								} catch(Exception e) {
 									Console.WriteLine (e);
+									continue;
 								}
 								try {
 									variables.imapClient.AppendMessage (parent, mailMessage);
 								}catch(Exception e){
 									Console.WriteLine (e);
+									continue;
 								}
 								variables.emailCount++;
 								variables.emailperfolderCount++;
@@ -1328,7 +1339,9 @@ namespace DorlaNex
 											System.IO.File.AppendAllText (allcalendarpath, calendarstr);
 											System.IO.File.Delete (calendarpath);
 										}catch{}
-									}catch{}
+									}catch{
+										continue;
+									}
 									variables.calendarCount++;
 									variables.calendarperfolderCount++;
 									variables.totExportedCountlist.Insert (variables.fileCount, variables.emailCount);
@@ -1440,7 +1453,7 @@ namespace DorlaNex
 								{
 									fileName = inlineAttach.FileName;
 								}
-								string finalFileName = attachmentnamepath + "/" + fileName;
+								string finalFileName = attachmentnamepath + "/" + Path.GetFileName(fileName);
 								inlineAttach.Save(finalFileName);
 								if (File.Exists(finalFileName))
 								{
@@ -1469,11 +1482,11 @@ namespace DorlaNex
 									if(cid.Length >0)
 										temp2 = temp2 + "OPFAttachmentContentID=\"" + cid + "\" ";
 									temp2 = temp2 + "OPFAttachmentContentType=\"" + inlineAttach.MimeTag + "\" ";
-									temp2 = temp2 + "OPFAttachmentName=\"" + fileName + "\" ";
+									temp2 = temp2 + "OPFAttachmentName=\"" + System.Security.SecurityElement.Escape(fileName) + "\" ";
 									string URLPath = string.Empty;
 									URLPath = finalFileName.Remove(0, variables.destination.Length+1);
 									URLPath = URLPath.Replace("\\", "/");
-									temp2 = temp2 + "OPFAttachmentURL=\"" + URLPath + "\"></messageAttachment>";
+									temp2 = temp2 + "OPFAttachmentURL=\"" + System.Security.SecurityElement.Escape(URLPath) + "\"></messageAttachment>";
 									temp += temp2;
 								}
 							}catch(Exception ex){
@@ -1487,7 +1500,7 @@ namespace DorlaNex
 					{
 						try
 						{
-							string strSaveFinalPath = attachmentnamepath + @"/" + mailmsgAttachment.Name;
+							string strSaveFinalPath = attachmentnamepath + @"/" + Path.GetFileName(mailmsgAttachment.Name);
 							mailmsgAttachment.Save(strSaveFinalPath);
 							if (File.Exists(strSaveFinalPath))
 							{
@@ -1507,11 +1520,11 @@ namespace DorlaNex
 								string size = bytes.ToString(byteString);
 								temp2 = temp2 + "OPFAttachmentContentFileSize=\"" + size + "\" ";
 								temp2 = temp2 + "OPFAttachmentContentType=\"" + mailmsgAttachment.ContentType.MediaType + "\" ";
-								temp2 = temp2 + "OPFAttachmentName=\"" + mailmsgAttachment.Name + "\" ";
+								temp2 = temp2 + "OPFAttachmentName=\"" + System.Security.SecurityElement.Escape(mailmsgAttachment.Name) + "\" ";
 								string URLPath = string.Empty;
 								URLPath = strSaveFinalPath.Remove(0, variables.destination.Length+1);
 								URLPath = URLPath.Replace("\\", "/");
-								temp2 = temp2 + "OPFAttachmentURL=\"" + URLPath + "\"></messageAttachment>";
+								temp2 = temp2 + "OPFAttachmentURL=\"" + System.Security.SecurityElement.Escape(URLPath) + "\"></messageAttachment>";
 								temp += temp2;
 							}
 						}catch(Exception ex){
@@ -1563,6 +1576,7 @@ namespace DorlaNex
 					{
 						doctContent = mapiMessage.BodyHtml;
 					}
+					doctContent = doctContent.Replace("&", "&amp;");
 					doctContent = doctContent.Replace("<", "&lt;");
 					doctContent = doctContent.Replace(">", "&gt;");
 					tempvalue = temp + " xml:space=\"preserve\">" + doctContent + temp2;
@@ -1585,7 +1599,7 @@ namespace DorlaNex
 					}
 					for (int ccIndex = 0; ccIndex < mailMessage.CC.Count; ccIndex++)
 					{
-						string toccnamestring = mailMessage.CC[ccIndex].User;
+						string toccnamestring = System.Security.SecurityElement.Escape(mailMessage.CC[ccIndex].User);
 						string toccaddrstring = mailMessage.CC[ccIndex].Address;
 
 						temp += "<emailAddress xml:space=\"preserve\" ";
@@ -1623,7 +1637,7 @@ namespace DorlaNex
 					string fromFinaltemp = "<OPFMessageCopyFromAddresses xml:space=\"preserve\">";
 					for (int fromindex1 = 0; fromindex1 < mailMessage.From.Count; fromindex1++)
 					{
-						string fromnamestring = mailMessage.From[fromindex1].User;
+						string fromnamestring = System.Security.SecurityElement.Escape(mailMessage.From[fromindex1].User);
 						string fromaddrstring = mailMessage.From[fromindex1].Address;
 						fromFinaltemp += "<emailAddress xml:space=\"preserve\" ";
 						fromFinaltemp = fromFinaltemp + "OPFContactEmailAddressAddress=\"" + fromaddrstring + "\" ";
@@ -1652,7 +1666,7 @@ namespace DorlaNex
 					string toFinaltemp = "<OPFMessageCopyToAddresses xml:space=\"preserve\">";
 					for (int ccIndex = 0; ccIndex < mailMessage.To.Count; ccIndex++)
 					{
-						string tonamestring = mailMessage.To[ccIndex].User;
+						string tonamestring = System.Security.SecurityElement.Escape(mailMessage.To[ccIndex].User);
 						string toaddrstring = mailMessage.To[ccIndex].Address;
 						toFinaltemp += "<emailAddress xml:space=\"preserve\" ";
 						toFinaltemp = toFinaltemp + "OPFContactEmailAddressAddress=\"" + toaddrstring + "\" ";
@@ -1679,7 +1693,7 @@ namespace DorlaNex
 					end_index = end_index + temp2.Length;
 					str = str.Remove(index, end_index - index);
 					string temp = string.Empty;
-					temp = temp1 + " xml:space=\"preserve\">" + mapiMessage.Subject + temp2;
+					temp = temp1 + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + temp2;
 					str = str.Insert(index, temp);
 				}
 				catch (Exception ex)
@@ -2213,7 +2227,7 @@ namespace DorlaNex
 						if(node.ContainerClass == "IPF.Appointment") 
 						{
 							string calendarFolder = "_Calendar/";
-							destPath += calendarFolder;
+							destPath = System.IO.Path.Combine (destPath, calendarFolder);
 							if (!System.IO.Directory.Exists (destPath)) 
 							{
 								System.IO.Directory.CreateDirectory (destPath);
@@ -2249,6 +2263,7 @@ namespace DorlaNex
 
 						pstStorage = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(pstfile, false);
 						getmessagesOLM(pstStorage.RootFolder.GetSubFolders(), node, pstStorage,destPath);
+						pstStorage.Dispose ();
 						if (variables.stopExport) {
 							variables.exportStatus = "Aborted";
 							break;
@@ -2384,7 +2399,7 @@ namespace DorlaNex
 						ostream.Write (zerobytes1, 0, 8);
 
 						string filename1 = realpath;
-						short len = (short)filename1.Length;
+						short len = (short)System.Text.Encoding.UTF8.GetByteCount(filename1);
 						var byte1 = (byte)len;
 						ostream.WriteByte(byte1);
 						var byte2 = (byte)(len >> 8);
@@ -2458,7 +2473,7 @@ namespace DorlaNex
 						ostream.Write (zerobytes1, 0, 8);
 
 						string filename1 = realpath;
-						short len = (short)filename1.Length;
+						short len = (short)System.Text.Encoding.UTF8.GetByteCount(filename1);
 						var byte1 = (byte)len;
 						ostream.WriteByte(byte1);
 						var byte2 = (byte)(len >> 8);
@@ -2655,6 +2670,7 @@ namespace DorlaNex
 
 						pstStorage = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(pstfile, false);
 						getmessageso365(pstStorage.RootFolder.GetSubFolders(), node, pstStorage,parentUri);
+						pstStorage.Dispose ();
 						if (variables.stopExport) {
 							variables.exportStatus = "Aborted";
 							break;
@@ -2852,6 +2868,7 @@ namespace DorlaNex
 
 							Aspose.Email.Storage.Pst.PersonalStorage pstStorage = Aspose.Email.Storage.Pst.PersonalStorage.FromFile (pstfile, false);
 							getmessagesImap (pstStorage.RootFolder.GetSubFolders (), node, pstStorage, imapParent);
+							pstStorage.Dispose ();
 							if (variables.stopExport) {
 								variables.exportStatus = "Aborted";
 								break;
@@ -2955,6 +2972,7 @@ namespace DorlaNex
 					mailMessage = storage.ReadNextMessage ();
 					mailMessage.BodyEncoding = UTF8Encoding.UTF8;
 				} catch {
+					storage.Dispose ();
 					continue;
 				}
 
@@ -2984,6 +3002,7 @@ namespace DorlaNex
 					variables.totExportedCountlist.Insert (variables.fileCount, variables.emailCount);
 					variables.exportStatlist.Insert (variables.fileCount, variables.exportStatus);
 				}
+				storage.Dispose ();
 
 				if (variables.stopExport)
 				{
@@ -3204,7 +3223,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = msg_subject + "-" + date_str;
 				} else {
-					email_name = msg_subject.Substring (0, subject_length - excess) + "-" + date_str;
+					email_name = msg_subject.Substring (0, Math.Max (0, subject_length - excess)) + "-" + date_str;
 				}
 			//sender subject day
 			} else if (variables.nameType == 1) {
@@ -3214,7 +3233,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = msg_from + "-" + msg_subject + "-" + date_str;
 				} else {
-					email_name = msg_from + "-" + msg_subject.Substring (0, subject_length - excess) + "-" + date_str;
+					email_name = msg_from + "-" + msg_subject.Substring (0, Math.Max (0, subject_length - excess)) + "-" + date_str;
 				}
 			//sender subject day
 			} else if (variables.nameType == 2) {
@@ -3224,7 +3243,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = msg_from + "-"  + msg_subject+ "-" + date_str;
 				} else {
-					email_name = msg_from + "-"  + msg_subject.Substring (0, subject_length - excess) + "-" + date_str;
+					email_name = msg_from + "-"  + msg_subject.Substring (0, Math.Max (0, subject_length - excess)) + "-" + date_str;
 				}
 			//day sender subject
 			} else if (variables.nameType == 3) {
@@ -3234,7 +3253,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_from + "-" + msg_subject;
 				} else {
-					email_name = date_str + "-" + msg_from + "-"+ msg_subject.Substring (0, subject_length - excess);
+					email_name = date_str + "-" + msg_from + "-"+ msg_subject.Substring (0, Math.Max (0, subject_length - excess));
 				}
 			//date and time sender subject
 			}else if (variables.nameType == 4) {
@@ -3244,7 +3263,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_from + "-" + msg_subject;
 				} else {
-					email_name = date_str + "-" + msg_from + "-"+ msg_subject.Substring (0, subject_length - excess);
+					email_name = date_str + "-" + msg_from + "-"+ msg_subject.Substring (0, Math.Max (0, subject_length - excess));
 				}
 			// day
 			}else if (variables.nameType == 5) {
@@ -3274,7 +3293,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_subject + "-" + msg_from;
 				} else {
-					email_name = date_str + "-" + msg_subject.Substring (0, subject_length - excess) + "-" + msg_from;
+					email_name = date_str + "-" + msg_subject.Substring (0, Math.Max (0, subject_length - excess)) + "-" + msg_from;
 				}
 			// day sender subject
 			}else if (variables.nameType == 8) {
@@ -3284,7 +3303,7 @@ namespace DorlaNex
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_from + "-" + msg_subject;
 				} else {
-					email_name = date_str + "-" + msg_from + "-" + msg_subject.Substring (0, subject_length - excess);
+					email_name = date_str + "-" + msg_from + "-" + msg_subject.Substring (0, Math.Max (0, subject_length - excess));
 				}
 			}else if (variables.nameType == 9) {
 				email_name = "";

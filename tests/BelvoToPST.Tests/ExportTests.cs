@@ -250,11 +250,21 @@ namespace BelvoToPST.Tests
 		{
 			using (var app = new App ())
 			{
-				string dest = app.Convert ("OLM");
+				string pst = app.Pst ("Boîte");
+				using (var zip = ZipFile.Open (pst, ZipArchiveMode.Update))
+				using (var writer = new StreamWriter (zip.CreateEntry ("Inbox/fish.eml").Open ()))
+				{
+					writer.Write ("From: Tom & Jerry <tom@example.com>\nSubject: Fish & chips\n\nSalt & vinegar\n");
+				}
+				app.ToOptions (pst);
+				string dest = app.Export ("OLM");
 				using (var archive = ZipFile.OpenRead (App.Files (dest, "*.olm").Single ()))
 				{
 					string[] messages = archive.Entries.Where (e => e.Name.StartsWith ("message_")).Select (e => new StreamReader (e.Open ()).ReadToEnd ()).ToArray ();
-					Assert.Equal (3, messages.Length);
+					Assert.Equal (4, messages.Length);
+					Assert.Contains (archive.Entries, e => e.FullName == "Local/com.microsoft.__Messages/Boîte/Inbox/message_0.xml");
+					Assert.Contains ("Salt & vinegar", System.Xml.Linq.XDocument.Parse (messages.Single (m => m.Contains ("Fish &amp; chips"))).Descendants ("OPFMessageCopyBody").Single ().Value);
+					Assert.Contains (archive.Entries, e => e.Name == "AllCalendars.ics");
 					var report = System.Xml.Linq.XDocument.Parse (messages.Single (m => m.Contains ("Quarterly report")));
 					Assert.Contains ("alice@example.com", report.ToString ());
 					Assert.Contains ("bob@example.com", report.ToString ());

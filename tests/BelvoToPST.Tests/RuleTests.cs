@@ -65,6 +65,9 @@ namespace BelvoToPST.Tests
 			}
 			variables.nameType = 0;
 			Assert.Equal (new string ('s', 231) + "-02-03-2026", Export.get_email_file_name ("a@b", new string ('s', 300), date, 20, 8, 0));
+			variables.nameType = 2;
+			Assert.Equal ("alice@example.com--02-03-2026", Export.get_email_file_name ("alice@example.com", "Welcome", date, 240, 8, 0));
+			variables.nameType = 0;
 		}
 	}
 }
