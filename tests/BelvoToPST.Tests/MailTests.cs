@@ -91,7 +91,8 @@ namespace BelvoToPST.Tests
 				app.Send ("type imapHost 127.0.0.1");
 				app.Send ("type imapPort 10143");
 				app.Send ("click Export");
-				app.WaitFor ("alert: ");
+				app.WaitFor ("alert: Authentication failed");
+				Assert.Contains ("button Next \"Export\"", app.Show ());
 				Assert.Empty (dovecot.Mails ("bob"));
 			}
 		}

@@ -37,8 +37,11 @@ namespace BelvoToPST.Tests
 		{
 			using (var app = new App ())
 			{
-				app.AddFiles (app.Pst ("sample"));
+				string damaged = Path.Combine (app.Home, "damaged.pst");
+				File.WriteAllText (damaged, "not a PST");
+				app.AddFiles (damaged, app.Pst ("sample"));
 				app.Send ("click Next");
+				app.WaitFor ("alert: Unable to read PST/OST file | " + damaged);
 				List<string> shown = app.ShowUntil ("button Next \"Next\"");
 				foreach (string folder in new[] { "Inbox (2)", "Sent (1)", "Contacts (1)", "Calendar (1)" })
 				{

@@ -487,6 +487,7 @@ namespace DorlaNex
 						variables.imapClient = new ImapClient(imapHost.StringValue, port, variables.emailId, variables.password);
 						variables.imapClient.Timeout = 40000;
 						variables.imapClient.SecurityOptions = SecurityOptions.Auto;
+						var c = variables.imapClient.ListFolders();
 						connected = true;
 					}
 					catch(Exception ex)
@@ -718,7 +719,7 @@ namespace DorlaNex
 						Node pn = new Node(temppath.MBOXPath, Path.GetFileNameWithoutExtension(temppath.SourcePath), temppath.MBOXPath, 0, "dir", "", "");
 						pn.Parent = nodeTree;
 						pn.State = 2;
-						nodeTree.Tab2TableList.Add(pn);
+						InvokeOnMainThread(() => nodeTree.Tab2TableList.Add(pn));
 						addNodes(pn, temppath.MBOXPath);
 					}
 					else
@@ -732,8 +733,16 @@ namespace DorlaNex
 							Node pn = new Node(temppath.MBOXPath, Path.GetFileNameWithoutExtension(temppath.SourcePath), temppath.MBOXPath, 0, "file", variables.currentPST, "");
 							pn.Parent = nodeTree;
 							pn.State = 2;
-							nodeTree.Tab2TableList.Add(pn);
-							pst = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(temppath.MBOXPath, false);
+							InvokeOnMainThread(() => nodeTree.Tab2TableList.Add(pn));
+							try
+							{
+								pst = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(temppath.MBOXPath, false);
+							}
+							catch
+							{
+								ShowUnreadablePST(temppath.MBOXPath);
+								continue;
+							}
 							fi = pst.RootFolder;
 							append_pst_folder_hierarchy(fi, pn);
 						}
@@ -758,10 +767,19 @@ namespace DorlaNex
 					Node pn = new Node(Path.GetFileName(file), n.Tag + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(file), file, 0, "file", variables.currentPST, "");
 					pn.Parent = n;
 					pn.State = 2;
-					n.Tab2TableList.Add(pn);
-					pst = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(file, false);
+					InvokeOnMainThread(() => n.Tab2TableList.Add(pn));
+					try
+					{
+						pst = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(file, false);
+					}
+					catch
+					{
+						ShowUnreadablePST(file);
+						continue;
+					}
 					fi = pst.RootFolder;
 					append_pst_folder_hierarchy(fi, pn);
+					pst.Dispose();
 				}
 			}
 			foreach (String directory in Directory.GetDirectories(path))
@@ -769,9 +787,22 @@ namespace DorlaNex
 				Node pn = new Node(directory, n.Tag + Path.DirectorySeparatorChar + Path.GetFileName(directory), directory, 0, "dir", "", "");
 				pn.Parent = n;
 				pn.State = 2;
-				n.Tab2TableList.Add(pn);
+				InvokeOnMainThread(() => n.Tab2TableList.Add(pn));
 				addNodes(pn, directory);
 			}
+		}
+		void ShowUnreadablePST(string path)
+		{
+			BeginInvokeOnMainThread(() =>
+			{
+				NSAlert al = new NSAlert
+				{
+					MessageText = "Unable to read PST/OST file",
+					InformativeText = path,
+					Icon = NSImage.ImageNamed(NSImageName.Caution)
+				};
+				al.RunModal();
+			});
 		}
 		void RefreshTab2()
 		{
@@ -805,7 +836,7 @@ namespace DorlaNex
 					Node pn = new Node(subfolder.DisplayName + " (" + count + ")", strTag + "\\" + subfolder.DisplayName, subfolder.RetrieveFullPath(), count, "pstdir", variables.currentPST, subfolder.ContainerClass);
 					pn.Parent = node;
 					pn.State = 2;
-					node.Tab2TableList.Add(pn);
+					InvokeOnMainThread(() => node.Tab2TableList.Add(pn));
 					if (subfolder.HasSubFolders)
 					{
 						append_pst_folder_hierarchy(subfolder, pn);
