@@ -1,6 +1,5 @@
 // Stands in for the macOS host (Xamarin.Mac): Foundation.NSObject, the base of every AppKit object.
 using System;
-using System.Threading;
 using AppKit;
 
 namespace Foundation
@@ -22,29 +21,9 @@ namespace Foundation
 			MainLoop.Post (action);
 		}
 
-		// runs the action on the main thread and returns when it has run
 		public void InvokeOnMainThread (Action action)
 		{
-			if (MainLoop.IsMainThread)
-			{
-				action ();
-				return;
-			}
-			using (ManualResetEventSlim done = new ManualResetEventSlim ())
-			{
-				MainLoop.Post (() =>
-				{
-					try
-					{
-						action ();
-					}
-					finally
-					{
-						done.Set ();
-					}
-				});
-				done.Wait ();
-			}
+			MainLoop.Context.Send (state => action (), null);
 		}
 
 		public virtual void Dispose ()

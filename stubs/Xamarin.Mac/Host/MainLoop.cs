@@ -21,11 +21,14 @@ namespace AppKit
 
 		public static bool IsMainThread => Environment.CurrentManagedThreadId == mainThread;
 
+		// Runs work on the main thread and returns when it has run (InvokeOnMainThread, the SynchronizationContext's Send).
+		public static readonly SynchronizationContext Context = new MainThreadContext ();
+
 		// Makes the calling thread the main thread and starts reading standard input on a background thread.
 		public static void Start ()
 		{
 			mainThread = Environment.CurrentManagedThreadId;
-			SynchronizationContext.SetSynchronizationContext (new MainThreadContext ());
+			SynchronizationContext.SetSynchronizationContext (Context);
 			Thread reader = new Thread (() =>
 			{
 				string line;
