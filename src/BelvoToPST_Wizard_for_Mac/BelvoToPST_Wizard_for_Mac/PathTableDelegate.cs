@@ -21,7 +21,7 @@ namespace DorlaNex
 				Editable = false,
 				Bordered = false,
 				DrawsBackground = false,
-				StringValue = DataSource.Paths[(int)row].MBOXPath
+				StringValue = DataSource.Paths[(int)row].FullPath
 			};
 			return view;
 		}

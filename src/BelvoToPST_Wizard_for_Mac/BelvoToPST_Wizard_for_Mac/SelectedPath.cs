@@ -2,14 +2,14 @@ namespace DorlaNex
 {
 	public class SelectedPath
 	{
-		public string MBOXPath;
-		public string SourcePath;
+		public string FullPath;
+		public string Name;
 		public bool isFolder;
 
 		public SelectedPath (string path, string name, bool folder)
 		{
-			MBOXPath = path;
-			SourcePath = name;
+			FullPath = path;
+			Name = name;
 			isFolder = folder;
 		}
 	}

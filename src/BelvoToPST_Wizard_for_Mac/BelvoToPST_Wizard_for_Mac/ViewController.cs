@@ -138,7 +138,7 @@ namespace DorlaNex
 				{
 					result = false;
 				}
-				if (variables.selectedPaths.Find(x => x.MBOXPath.Contains(path)) == null)
+				if (variables.selectedPaths.Find(x => x.FullPath.Contains(path)) == null)
 				{
 					result = false;
 				}
@@ -406,7 +406,7 @@ namespace DorlaNex
 						variables.imapClient = new ImapClient("imap.gmail.com", port, variables.emailId, variables.password);
 						variables.imapClient.Timeout = 40000;
 						variables.imapClient.SecurityOptions = SecurityOptions.Auto;
-						var c = variables.imapClient.ListFolders();
+						variables.imapClient.ListFolders();
 						connected = true;
 					}
 					catch(Exception ex)
@@ -448,7 +448,7 @@ namespace DorlaNex
 						variables.imapClient = new ImapClient("imap.mail.yahoo.com", port, variables.emailId, variables.password);
 						variables.imapClient.Timeout = 40000;
 						variables.imapClient.SecurityOptions = SecurityOptions.Auto;
-						var c = variables.imapClient.ListFolders();
+						variables.imapClient.ListFolders();
 						connected = true;
 					}
 					catch (Exception ex)
@@ -487,7 +487,7 @@ namespace DorlaNex
 						variables.imapClient = new ImapClient(imapHost.StringValue, port, variables.emailId, variables.password);
 						variables.imapClient.Timeout = 40000;
 						variables.imapClient.SecurityOptions = SecurityOptions.Auto;
-						var c = variables.imapClient.ListFolders();
+						variables.imapClient.ListFolders();
 						connected = true;
 					}
 					catch(Exception ex)
@@ -712,35 +712,35 @@ namespace DorlaNex
 		{
 			try
 			{
-				foreach (SelectedPath temppath in DataSource.Paths)
+				foreach (SelectedPath selectedPath in DataSource.Paths)
 				{
-					if (temppath.isFolder == true)
+					if (selectedPath.isFolder == true)
 					{
-						Node pn = new Node(temppath.MBOXPath, Path.GetFileNameWithoutExtension(temppath.SourcePath), temppath.MBOXPath, 0, "dir", "", "");
+						Node pn = new Node(selectedPath.FullPath, Path.GetFileNameWithoutExtension(selectedPath.Name), selectedPath.FullPath, 0, "dir", "", "");
 						pn.Parent = nodeTree;
 						pn.State = 2;
 						InvokeOnMainThread(() => nodeTree.Tab2TableList.Add(pn));
-						addNodes(pn, temppath.MBOXPath);
+						addNodes(pn, selectedPath.FullPath);
 					}
 					else
 					{
-						FileInfo fi1 = new FileInfo(temppath.MBOXPath);
+						FileInfo fi1 = new FileInfo(selectedPath.FullPath);
 						string ext = fi1.Extension;
 						Console.WriteLine(ext);
 						if (ext.Contains("pst") || ext.Contains("ost"))
 						{
-							variables.currentPST = temppath.MBOXPath;
-							Node pn = new Node(temppath.MBOXPath, Path.GetFileNameWithoutExtension(temppath.SourcePath), temppath.MBOXPath, 0, "file", variables.currentPST, "");
+							variables.currentPST = selectedPath.FullPath;
+							Node pn = new Node(selectedPath.FullPath, Path.GetFileNameWithoutExtension(selectedPath.Name), selectedPath.FullPath, 0, "file", variables.currentPST, "");
 							pn.Parent = nodeTree;
 							pn.State = 2;
 							InvokeOnMainThread(() => nodeTree.Tab2TableList.Add(pn));
 							try
 							{
-								pst = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(temppath.MBOXPath, false);
+								pst = Aspose.Email.Storage.Pst.PersonalStorage.FromFile(selectedPath.FullPath, false);
 							}
 							catch
 							{
-								ShowUnreadablePST(temppath.MBOXPath);
+								ShowUnreadablePST(selectedPath.FullPath);
 								continue;
 							}
 							fi = pst.RootFolder;
@@ -1058,30 +1058,30 @@ namespace DorlaNex
 			{
 			}
 		}
-		public string isthunderbirdinstalled()
+		public string getthunderbirdpath()
 		{
 			String strDefPath = "Not Found";
 			try
 			{
-				String strMiniVer = String.Empty;
+				String strDefaultProfile = String.Empty;
 				String strUserDir = System.Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 				String strProfilePath = strUserDir + "/Library/Thunderbird/Profiles";
 				try
 				{
 					strUserDir = strUserDir + "/Library/Thunderbird/profiles.ini";
-					using (StreamReader inpMiniVer = new StreamReader(strUserDir))
+					using (StreamReader profilesReader = new StreamReader(strUserDir))
 					{
-						inpMiniVer.ReadLine();
-						strMiniVer = inpMiniVer.ReadLine();
-						strMiniVer = strMiniVer.Replace("Default=Profiles/", "");
+						profilesReader.ReadLine();
+						strDefaultProfile = profilesReader.ReadLine();
+						strDefaultProfile = strDefaultProfile.Replace("Default=Profiles/", "");
 					}
 				}
 				catch { }
 				DirectoryInfo dir = new DirectoryInfo(strProfilePath);
 				var folderPath = String.Empty;
-				if (Directory.Exists(strProfilePath + "/" + strMiniVer) && strMiniVer.Length > 0)
+				if (Directory.Exists(strProfilePath + "/" + strDefaultProfile) && strDefaultProfile.Length > 0)
 				{
-					folderPath = strProfilePath + "/" + strMiniVer;
+					folderPath = strProfilePath + "/" + strDefaultProfile;
 				}
 				else
 				{
@@ -1460,7 +1460,7 @@ namespace DorlaNex
 				imapPort.Hidden = true;
 				imapPortText.Hidden = true;
 				appPassHelp.Hidden = true;
-				string strThunderbirdPath = isthunderbirdinstalled();
+				string strThunderbirdPath = getthunderbirdpath();
 				if (strThunderbirdPath != "Not Found")
 				{
 					destPath.StringValue = strThunderbirdPath;
