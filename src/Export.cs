@@ -75,9 +75,9 @@ namespace DorlaNex
 						variables.folder = node.FullPath.Replace('\\',System.IO.Path.DirectorySeparatorChar);
 						destPath = null;
 						destPath = variables.destination;
-						foreach (string tostring in node.Tag.Split ("\\")) 
+						foreach (string folder in node.Tag.Split ("\\")) 
 						{
-							destPath = System.IO.Path.Combine (destPath, tostring);
+							destPath = System.IO.Path.Combine (destPath, folder);
 							if (!System.IO.Directory.Exists (destPath)) 
 							{
 								System.IO.Directory.CreateDirectory (destPath);
@@ -154,8 +154,8 @@ namespace DorlaNex
 							variables.exportStatus = "In Progress";
 							string[] foldername = (node.Tag.Split ("\\"));
 							int foldercount = foldername.Length;
-							foreach (string tostring in foldername) {
-								destPath = System.IO.Path.Combine (destPath, tostring);
+							foreach (string folder in foldername) {
+								destPath = System.IO.Path.Combine (destPath, folder);
 								if (!System.IO.Directory.Exists (destPath)) {
 									System.IO.Directory.CreateDirectory (destPath);
 								}
@@ -177,8 +177,8 @@ namespace DorlaNex
 								System.IO.Directory.CreateDirectory (destPath);
 							}
 							variables.exportStatus = "In Progress";
-							foreach (string tostring in node.Tag.Split ("\\")) {
-								destPath = System.IO.Path.Combine (destPath, tostring + ".sbd");
+							foreach (string folder in node.Tag.Split ("\\")) {
+								destPath = System.IO.Path.Combine (destPath, folder + ".sbd");
 								if (!System.IO.Directory.Exists (destPath)) {
 									System.IO.Directory.CreateDirectory (destPath);
 								}
@@ -354,9 +354,9 @@ namespace DorlaNex
 													continue;
 												}
 
-												byte[] filePaths = System.IO.File.ReadAllBytes (ext_file_path);
+												byte[] fileBytes = System.IO.File.ReadAllBytes (ext_file_path);
 												try {
-													string html = System.Text.Encoding.UTF8.GetString (filePaths);
+													string html = System.Text.Encoding.UTF8.GetString (fileBytes);
 													var stream = new System.IO.MemoryStream (System.Text.Encoding.UTF8.GetBytes (html));
 													var htmlWriter = new System.IO.StreamWriter (stream);
 													htmlWriter.Write (html);
@@ -429,9 +429,9 @@ namespace DorlaNex
 													continue;
 												}
 
-												byte[] filePaths = System.IO.File.ReadAllBytes (ext_file_path);
+												byte[] fileBytes = System.IO.File.ReadAllBytes (ext_file_path);
 												try {
-													string html = System.Text.Encoding.UTF8.GetString (filePaths);
+													string html = System.Text.Encoding.UTF8.GetString (fileBytes);
 													var stream = new System.IO.MemoryStream (System.Text.Encoding.UTF8.GetBytes (html));
 													var writer = new System.IO.StreamWriter (stream);
 													writer.Write (html);
@@ -466,9 +466,9 @@ namespace DorlaNex
 													continue;
 												}
 
-												byte[] filePaths = System.IO.File.ReadAllBytes (ext_file_path);
+												byte[] fileBytes = System.IO.File.ReadAllBytes (ext_file_path);
 												try {
-													string html = System.Text.Encoding.UTF8.GetString (filePaths);
+													string html = System.Text.Encoding.UTF8.GetString (fileBytes);
 													var stream = new System.IO.MemoryStream (System.Text.Encoding.UTF8.GetBytes (html));
 													var writer = new System.IO.StreamWriter (stream);
 													writer.Write (html);
@@ -647,7 +647,7 @@ namespace DorlaNex
 			}
 		}
 
-		public static void getmboxmessages (List<Aspose.Email.Storage.Pst.FolderInfo> pstfolders, Node node, Aspose.Email.Storage.Pst.PersonalStorage exportpst, string ostream, MboxrdStorageWriter mboxStorage)
+		public static void getmboxmessages (List<Aspose.Email.Storage.Pst.FolderInfo> pstfolders, Node node, Aspose.Email.Storage.Pst.PersonalStorage exportpst, string mboxPath, MboxrdStorageWriter mboxStorage)
 		{
 			Aspose.Email.Storage.Pst.MessageInfoCollection messageInfoCol;
 			foreach (Aspose.Email.Storage.Pst.FolderInfo childinfo in pstfolders) 
@@ -708,7 +708,7 @@ namespace DorlaNex
 					Log.WriteLog ("\n");
 				}
 				if (childinfo.HasSubFolders) {
-					getmboxmessages (childinfo.GetSubFolders (), node, exportpst, ostream, mboxStorage);
+					getmboxmessages (childinfo.GetSubFolders (), node, exportpst, mboxPath, mboxStorage);
 				}
 				}
 			}
@@ -754,9 +754,9 @@ namespace DorlaNex
 
 						destPath = null;
 						destPath = variables.destination;
-						foreach (string tostring in node.Tag.Split ("\\")) 
+						foreach (string folder in node.Tag.Split ("\\")) 
 						{
-							destPath = System.IO.Path.Combine (destPath, tostring);
+							destPath = System.IO.Path.Combine (destPath, folder);
 							if (!System.IO.Directory.Exists (destPath)) 
 							{
 								System.IO.Directory.CreateDirectory (destPath);
@@ -829,12 +829,12 @@ namespace DorlaNex
 										continue;
 									}
 									string filepath = null;
-									string invalidFileNameChars = "";
-									invalidFileNameChars = contact.NameInfo.Surname + "_" + contact.NameInfo.GivenName;
+									string fileName = "";
+									fileName = contact.NameInfo.Surname + "_" + contact.NameInfo.GivenName;
 									foreach (Char invalidFileNameChar in Path.GetInvalidFileNameChars()) {
-										invalidFileNameChars = invalidFileNameChars.Replace((invalidFileNameChar).ToString (), "_");
+										fileName = fileName.Replace((invalidFileNameChar).ToString (), "_");
 									}
-									filepath = destPath + System.IO.Path.DirectorySeparatorChar + invalidFileNameChars + "[" + variables.contactCount.ToString () + "]" + variables.ext;
+									filepath = destPath + System.IO.Path.DirectorySeparatorChar + fileName + "[" + variables.contactCount.ToString () + "]" + variables.ext;
 									try {
 										contact.Save(filepath, ContactSaveFormat.VCard);
 									}catch{
@@ -902,13 +902,13 @@ namespace DorlaNex
 									} catch {
 										continue;
 									}
-									string invalidFileNameChars = "";
-									invalidFileNameChars = calendar.Subject ?? "";
+									string fileName = "";
+									fileName = calendar.Subject ?? "";
 									foreach (Char invalidFileNameChar in Path.GetInvalidFileNameChars()) {
-										invalidFileNameChars = invalidFileNameChars.Replace((invalidFileNameChar).ToString (), "_");
+										fileName = fileName.Replace((invalidFileNameChar).ToString (), "_");
 									}
 
-									filepath = destPath + System.IO.Path.DirectorySeparatorChar + invalidFileNameChars + "["+ variables.calendarCount.ToString () + "]" + variables.ext;
+									filepath = destPath + System.IO.Path.DirectorySeparatorChar + fileName + "["+ variables.calendarCount.ToString () + "]" + variables.ext;
 									try{
 										calendar.Save (filepath, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
 									}catch{
@@ -1002,7 +1002,7 @@ namespace DorlaNex
 								continue;
 							}
 							int count = 0;
-							foreach (string tostring in node.Tag.Split ("\\")) {
+							foreach (string folder in node.Tag.Split ("\\")) {
 								if (count == 0) {
 									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
 									rt = localPST.RootFolder.GetSubFolder (System.IO.Path.GetFileNameWithoutExtension (pstfile));
@@ -1015,13 +1015,13 @@ namespace DorlaNex
 									count++;
 								} else {
 									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
-									rt = parentfolder.GetSubFolder (tostring);
+									rt = parentfolder.GetSubFolder (folder);
 
 									if (rt == null) {
 										if (count > 1) {
-											parentfolder = parentfolder.AddSubFolder (tostring, node.ContainerClass);
+											parentfolder = parentfolder.AddSubFolder (folder, node.ContainerClass);
 										} else {
-											parentfolder = parentfolder.AddSubFolder (tostring);
+											parentfolder = parentfolder.AddSubFolder (folder);
 										}
 									} else {
 										parentfolder = rt;
@@ -1037,7 +1037,7 @@ namespace DorlaNex
 							}
 
 							int count = 0;
-							foreach (string tostring in node.Tag.Split ("\\")) {
+							foreach (string folder in node.Tag.Split ("\\")) {
 								if (count == 0) {
 									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
 									rt = exportpst.RootFolder.GetSubFolder (System.IO.Path.GetFileName (pstfile));
@@ -1050,13 +1050,13 @@ namespace DorlaNex
 									count++;
 								} else {
 									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
-									rt = parentfolder.GetSubFolder (tostring);
+									rt = parentfolder.GetSubFolder (folder);
 
 									if (rt == null) {
 										if (count > 1) {
-											parentfolder = parentfolder.AddSubFolder (tostring, node.ContainerClass);
+											parentfolder = parentfolder.AddSubFolder (folder, node.ContainerClass);
 										} else {
-											parentfolder = parentfolder.AddSubFolder (tostring);
+											parentfolder = parentfolder.AddSubFolder (folder);
 										}
 									} else {
 										parentfolder = rt;
@@ -1399,8 +1399,8 @@ namespace DorlaNex
 			try{
 				File.Copy("messsage.dat", strXMLPath, true);
 
-				byte[] filePath = File.ReadAllBytes(strXMLPath);
-				string str = System.Text.Encoding.UTF8.GetString(filePath);
+				byte[] fileBytes = File.ReadAllBytes(strXMLPath);
+				string str = System.Text.Encoding.UTF8.GetString(fileBytes);
 
 				//STRING OF MESSAGE ATTACHMENTS IN XML FORMAT
 				try {
@@ -1664,10 +1664,10 @@ namespace DorlaNex
 					toend_index = toend_index + totemp2.Length;
 					str = str.Remove(toindex, toend_index - toindex);
 					string toFinaltemp = "<OPFMessageCopyToAddresses xml:space=\"preserve\">";
-					for (int ccIndex = 0; ccIndex < mailMessage.To.Count; ccIndex++)
+					for (int recipientIndex = 0; recipientIndex < mailMessage.To.Count; recipientIndex++)
 					{
-						string tonamestring = System.Security.SecurityElement.Escape(mailMessage.To[ccIndex].User);
-						string toaddrstring = mailMessage.To[ccIndex].Address;
+						string tonamestring = System.Security.SecurityElement.Escape(mailMessage.To[recipientIndex].User);
+						string toaddrstring = mailMessage.To[recipientIndex].Address;
 						toFinaltemp += "<emailAddress xml:space=\"preserve\" ";
 						toFinaltemp = toFinaltemp + "OPFContactEmailAddressAddress=\"" + toaddrstring + "\" ";
 						toFinaltemp = toFinaltemp + "OPFContactEmailAddressName=\"" + tonamestring + "\" ";
@@ -1793,19 +1793,19 @@ namespace DorlaNex
 			}
 		}
 
-		public static void CreateContactsXMLFile(Aspose.Email.Mapi.MapiContact mapiMessage,string contactsPath)
+		public static void CreateContactsXMLFile(Aspose.Email.Mapi.MapiContact contact,string contactsPath)
 		{
 			try{
-				byte[] filePath = System.IO.File.ReadAllBytes("messsagec.dat");
-				string str = System.Text.Encoding.UTF8.GetString(filePath);
+				byte[] fileBytes = System.IO.File.ReadAllBytes("messsagec.dat");
+				string str = System.Text.Encoding.UTF8.GetString(fileBytes);
 				//STRING OF CONTACT NOTES
 				try
 				{
 					string temp = string.Empty;
 					string temp2 = string.Empty;
-					if (mapiMessage.BodyType == Aspose.Email.Mapi.BodyContentType.Html)
+					if (contact.BodyType == Aspose.Email.Mapi.BodyContentType.Html)
 					{
-						string body = mapiMessage.BodyHtml;
+						string body = contact.BodyHtml;
 						if (body.Length > 0)
 						{
 							body = body.Replace("&", "&amp;");
@@ -1825,7 +1825,7 @@ namespace DorlaNex
 					}
 					try
 					{
-						string body = mapiMessage.Body;
+						string body = contact.Body;
 						if (body != null)
 						{
 							if (body.Length > 0)
@@ -1857,10 +1857,10 @@ namespace DorlaNex
 				//STRING OF CONTACT CITY IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.PhysicalAddresses.WorkAddress.City;
-					if (tocc.Length > 0)
+					string value = contact.PhysicalAddresses.WorkAddress.City;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessCity";
 						string temp2 = "</OPFContactCopyBusinessCity>";
 						int index = str.IndexOf(temp1, 0);
@@ -1868,7 +1868,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1879,10 +1879,10 @@ namespace DorlaNex
 				//STRING OF CONTACT COMPANY IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.ProfessionalInfo.CompanyName;
-					if (tocc.Length > 0)
+					string value = contact.ProfessionalInfo.CompanyName;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessCompany";
 						string temp2 = "</OPFContactCopyBusinessCompany>";
 						int index = str.IndexOf(temp1, 0);
@@ -1890,7 +1890,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1901,10 +1901,10 @@ namespace DorlaNex
 				//STRING OF CONTACT COUNTRY IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.PhysicalAddresses.WorkAddress.Country;
-					if (tocc.Length > 0)
+					string value = contact.PhysicalAddresses.WorkAddress.Country;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessCountry";
 						string temp2 = "</OPFContactCopyBusinessCountry>";
 						int index = str.IndexOf(temp1, 0);
@@ -1912,7 +1912,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1923,10 +1923,10 @@ namespace DorlaNex
 				//STRING OF CONTACT FAX IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.ElectronicAddresses.BusinessFax.FaxNumber;
-					if (tocc.Length > 0)
+					string value = contact.ElectronicAddresses.BusinessFax.FaxNumber;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessFax";
 						string temp2 = "</OPFContactCopyBusinessFax>";
 						int index = str.IndexOf(temp1, 0);
@@ -1934,7 +1934,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1945,10 +1945,10 @@ namespace DorlaNex
 				//STRING OF CONTACT DEPARTMENT IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.ProfessionalInfo.DepartmentName;
-					if (tocc.Length > 0)
+					string value = contact.ProfessionalInfo.DepartmentName;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessOffice";
 						string temp2 = "</OPFContactCopyBusinessOffice>";
 						int index = str.IndexOf(temp1, 0);
@@ -1956,7 +1956,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1967,10 +1967,10 @@ namespace DorlaNex
 				//STRING OF CONTACT BUSINESS PHONE IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.Telephones.BusinessTelephoneNumber;
-					if (tocc.Length > 0)
+					string value = contact.Telephones.BusinessTelephoneNumber;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessPhone";
 						string temp2 = "</OPFContactCopyBusinessPhone>";
 						int index = str.IndexOf(temp1, 0);
@@ -1978,7 +1978,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1989,10 +1989,10 @@ namespace DorlaNex
 				//STRING OF CONTACT STATE IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.PhysicalAddresses.WorkAddress.StateOrProvince;
-					if (tocc.Length > 0)
+					string value = contact.PhysicalAddresses.WorkAddress.StateOrProvince;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessState";
 						string temp2 = "</OPFContactCopyBusinessState>";
 						int index = str.IndexOf(temp1, 0);
@@ -2000,7 +2000,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2011,10 +2011,10 @@ namespace DorlaNex
 				//STRING OF CONTACT STREET IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.PhysicalAddresses.WorkAddress.Street;
-					if (tocc.Length > 0)
+					string value = contact.PhysicalAddresses.WorkAddress.Street;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessStreetAddress";
 						string temp2 = "</OPFContactCopyBusinessStreetAddress>";
 						int index = str.IndexOf(temp1, 0);
@@ -2022,7 +2022,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2033,10 +2033,10 @@ namespace DorlaNex
 				//STRING OF CONTACT JOBTITLE IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.ProfessionalInfo.Title;
-					if (tocc.Length > 0)
+					string value = contact.ProfessionalInfo.Title;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyBusinessTitle";
 						string temp2 = "</OPFContactCopyBusinessTitle>";
 						int index = str.IndexOf(temp1, 0);
@@ -2044,7 +2044,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2055,10 +2055,10 @@ namespace DorlaNex
 				//STRING OF CONTACT DEFAULT EMAIL ADDRESS IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.ElectronicAddresses.Email1.EmailAddress;
-					if (tocc.Length > 0)
+					string value = contact.ElectronicAddresses.Email1.EmailAddress;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyDefaultEmailAddress";
 						string temp2 = "</OPFContactCopyDefaultEmailAddress>";
 						int index = str.IndexOf(temp1, 0);
@@ -2066,7 +2066,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = "<OPFContactCopyDefaultEmailAddress xml:space=\"preserve\">";
-						string contactDefaultEmail = tocc;
+						string contactDefaultEmail = value;
 						temp += "<contactEmailAddress xml:space=\"preserve\" ";
 						temp = temp + "OPFContactEmailAddressAddress=\"" + contactDefaultEmail + "\" ";
 						temp += "OPFContactEmailAddressIsDefault=\"1\" OPFContactEmailAddressType=\"0\">";
@@ -2082,10 +2082,10 @@ namespace DorlaNex
 				//STRING OF CONTACT FIRSTNAME IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.NameInfo.GivenName;
-					if (tocc.Length > 0)
+					string value = contact.NameInfo.GivenName;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyFirstName";
 						string temp2 = "</OPFContactCopyFirstName>";
 						int index = str.IndexOf(temp1, 0);
@@ -2093,7 +2093,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2104,10 +2104,10 @@ namespace DorlaNex
 				//STRING OF CONTACT HOME FAX IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.ElectronicAddresses.HomeFax.FaxNumber;
-					if (tocc.Length > 0)
+					string value = contact.ElectronicAddresses.HomeFax.FaxNumber;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyHomeFax";
 						string temp2 = "</OPFContactCopyHomeFax>";
 						int index = str.IndexOf(temp1, 0);
@@ -2115,7 +2115,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2126,10 +2126,10 @@ namespace DorlaNex
 				//STRING OF CONTACT HOME PHONE IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.Telephones.HomeTelephoneNumber;
-					if (tocc.Length > 0)
+					string value = contact.Telephones.HomeTelephoneNumber;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyHomePhone";
 						string temp2 = "</OPFContactCopyHomePhone>";
 						int index = str.IndexOf(temp1, 0);
@@ -2137,7 +2137,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2148,10 +2148,10 @@ namespace DorlaNex
 				//STRING OF CONTACT LASTNAME IN XML FORMAT
 				try
 				{
-					string tocc = mapiMessage.NameInfo.Surname;
-					if (tocc.Length > 0)
+					string value = contact.NameInfo.Surname;
+					if (value.Length > 0)
 					{
-						tocc = tocc.Replace("&", "&amp;");
+						value = value.Replace("&", "&amp;");
 						string temp1 = "<OPFContactCopyLastName";
 						string temp2 = "</OPFContactCopyLastName>";
 						int index = str.IndexOf(temp1, 0);
@@ -2159,7 +2159,7 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + tocc + temp2;
+						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2234,26 +2234,26 @@ namespace DorlaNex
 							}
 						}
 						else if (node.ContainerClass.Contains ("IPF.Contact")) {
-							foreach (string tostring in "/Local/Address Book/".Split (System.IO.Path.DirectorySeparatorChar)) 
+							foreach (string folder in "/Local/Address Book/".Split (System.IO.Path.DirectorySeparatorChar)) 
 							{
-								destPath = System.IO.Path.Combine (destPath, tostring);
+								destPath = System.IO.Path.Combine (destPath, folder);
 								if (!System.IO.Directory.Exists (destPath)) 
 								{
 									System.IO.Directory.CreateDirectory (destPath);
 								}
 							}
 						} else {
-							foreach (string tostring in "/Local/com.microsoft.__Messages/".Split (System.IO.Path.DirectorySeparatorChar)) 
+							foreach (string folder in "/Local/com.microsoft.__Messages/".Split (System.IO.Path.DirectorySeparatorChar)) 
 							{
-								destPath = System.IO.Path.Combine (destPath, tostring);
+								destPath = System.IO.Path.Combine (destPath, folder);
 								if (!System.IO.Directory.Exists (destPath)) 
 								{
 									System.IO.Directory.CreateDirectory (destPath);
 								}
 							}
-							foreach (string tostring in node.Tag.Split ("\\")) 
+							foreach (string folder in node.Tag.Split ("\\")) 
 							{
-								destPath = System.IO.Path.Combine (destPath, tostring);
+								destPath = System.IO.Path.Combine (destPath, folder);
 								if (!System.IO.Directory.Exists (destPath)) 
 								{
 									System.IO.Directory.CreateDirectory (destPath);
@@ -2632,7 +2632,7 @@ namespace DorlaNex
 							break;
 						}
 						int count = 0;
-						foreach (string tostring in node.Tag.Split ("\\")) 
+						foreach (string folder in node.Tag.Split ("\\")) 
 						{
 							if (count == 0) {
 								rootUri = mailboxInfo.RootUri;
@@ -2652,13 +2652,13 @@ namespace DorlaNex
 							} else {
 								Aspose.Email.Clients.Exchange.ExchangeFolderInfo exlist = null;
 								try{
-									variables.backupeWSClient.FolderExists (parentUri, tostring, out exlist);
+									variables.backupeWSClient.FolderExists (parentUri, folder, out exlist);
 								}catch{
 									continue;
 								}
 								try {
 									if (exlist == null) {
-										parent = variables.backupeWSClient.CreateFolder (parentUri, tostring);
+										parent = variables.backupeWSClient.CreateFolder (parentUri, folder);
 										parentUri = parent.Uri;
 									} else {
 										parentUri = exlist.Uri;
@@ -2841,13 +2841,13 @@ namespace DorlaNex
 							variables.folder = node.FullPath.Replace ('\\', System.IO.Path.DirectorySeparatorChar);
 
 							Aspose.Email.Clients.Imap.ImapFolderInfo Infoother = null;
-							foreach (string tostring in node.Tag.Split ("\\")) {
+							foreach (string folder in node.Tag.Split ("\\")) {
 								string folderNameother = null;
-								if (tostring.Contains ("  ")) {
-									string tostring1 = tostring.Replace ("  ", " ");
-									folderNameother = imapParent+ "/"+ tostring1;
+								if (folder.Contains ("  ")) {
+									string cleanFolder = folder.Replace ("  ", " ");
+									folderNameother = imapParent+ "/"+ cleanFolder;
 								} else {
-									folderNameother = imapParent + "/"+ tostring;
+									folderNameother = imapParent + "/"+ folder;
 								}
 								variables.imapClient.ExistFolder(folderNameother, out Infoother);
 								if(Infoother == null)
@@ -2932,13 +2932,13 @@ namespace DorlaNex
 				}
 
 				Aspose.Email.Clients.Imap.ImapFolderInfo Infoother = null;
-				foreach (string tostring in node.Tag.Split (System.IO.Path.DirectorySeparatorChar)) {
+				foreach (string folder in node.Tag.Split (System.IO.Path.DirectorySeparatorChar)) {
 					string folderNameother = null;
-					if (tostring.Contains ("  ")) {
-						string tostring1 = tostring.Replace ("  ", " ");
-						folderNameother = imapParent+"/"+tostring1;
+					if (folder.Contains ("  ")) {
+						string cleanFolder = folder.Replace ("  ", " ");
+						folderNameother = imapParent+"/"+cleanFolder;
 					} else {
-						folderNameother = imapParent + "/" +tostring;
+						folderNameother = imapParent + "/" +folder;
 					}
 					variables.imapClient.ExistFolder(folderNameother, out Infoother);
 					if(Infoother == null)
@@ -3063,24 +3063,24 @@ namespace DorlaNex
 			string messageString = string.Empty;
 			try
 			{
-				char dateVal = '"';
-				char colVal = ',';
+				char quote = '"';
+				char separator = ',';
 				try
 				{
-					System.DateTime recievedDateString = (System.DateTime)mapiMessageObj.DeliveryTime;
-					messageString += dateVal.ToString() + recievedDateString.ToString() + dateVal.ToString() + colVal.ToString();
+					System.DateTime receivedDate = (System.DateTime)mapiMessageObj.DeliveryTime;
+					messageString += quote.ToString() + receivedDate.ToString() + quote.ToString() + separator.ToString();
 				}
 				catch
 				{
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 				try
 				{
-					messageString += dateVal.ToString() + mapiMessageObj.Subject + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + mapiMessageObj.Subject + quote.ToString() + separator.ToString();
 				}
 				catch
 				{
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 				try
 				{
@@ -3089,44 +3089,44 @@ namespace DorlaNex
 					if (bodyString.Length > 32500) {
 						bodyString = bodyString.Remove(32500, bodyString.Length - 32500);
 					}
-					messageString += dateVal.ToString() + bodyString + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + bodyString + quote.ToString() + separator.ToString();
 				}
 				catch
 				{
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 				try
 				{
 					string senderString = mapiMessageObj.SenderEmailAddress;
 					senderString = senderString.Replace("\"", "");
 					senderString = senderString.Replace(",", ";");
-					messageString += dateVal.ToString() + senderString + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + senderString + quote.ToString() + separator.ToString();
 				}
 				catch
 				{
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 				try
 				{
 					string toString = mapiMessageObj.DisplayTo;
 					toString = toString.Replace("\"", "");
 					toString = toString.Replace(",", ";");
-					messageString += dateVal.ToString() + toString + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + toString + quote.ToString() + separator.ToString();
 				}
 				catch
 				{
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 				try
 				{
 					string ccString = mapiMessageObj.DisplayCc;
 					ccString = ccString.Replace("\"", "");
 					ccString = ccString.Replace(",", ";");
-					messageString += dateVal.ToString() + ccString + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + ccString + quote.ToString() + separator.ToString();
 				}
 				catch
 				{
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 				string attachments = string.Empty;
 				try {
@@ -3161,14 +3161,14 @@ namespace DorlaNex
 							}
 						}
 					}
-					messageString += dateVal.ToString() + attachments + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + attachments + quote.ToString() + separator.ToString();
 				} catch (Exception) {
-					messageString += dateVal.ToString() + dateVal.ToString() + colVal.ToString();
+					messageString += quote.ToString() + quote.ToString() + separator.ToString();
 				}
 
 				try {
 					if (attachments.Length > 0) {
-						messageString += dateVal.ToString () + strFolderPath + dateVal.ToString () + colVal.ToString ();
+						messageString += quote.ToString () + strFolderPath + quote.ToString () + separator.ToString ();
 						return messageString;
 					}else {
 						return messageString;                        
@@ -3213,7 +3213,7 @@ namespace DorlaNex
 		{
 			string email_name = "";
 			int subject_length = msg_subject.Length;
-			int months_length = 10;
+			int date_length = 10;
 			int path_max_length = 259;
 			//subject day
 			if (variables.nameType == 0) {
@@ -3227,7 +3227,7 @@ namespace DorlaNex
 				}
 			//sender subject day
 			} else if (variables.nameType == 1) {
-				int excess = folder_name_len + pad_len + subject_length + months_length + 1 - path_max_length;
+				int excess = folder_name_len + pad_len + subject_length + date_length + 1 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("yyyy-MM-dd");
 				if (excess <= 0) {
@@ -3237,7 +3237,7 @@ namespace DorlaNex
 				}
 			//sender subject day
 			} else if (variables.nameType == 2) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2- path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2- path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("dd-MM-yyyy");
 				if (excess <= 0) {
@@ -3247,7 +3247,7 @@ namespace DorlaNex
 				}
 			//day sender subject
 			} else if (variables.nameType == 3) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2 - path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("dd-MM-yyyy");
 				if (excess <= 0) {
@@ -3257,7 +3257,7 @@ namespace DorlaNex
 				}
 			//date and time sender subject
 			}else if (variables.nameType == 4) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2 - path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("yyyy-MM-dd hh:mm:ss");
 				if (excess <= 0) {
@@ -3267,7 +3267,7 @@ namespace DorlaNex
 				}
 			// day
 			}else if (variables.nameType == 5) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2 - path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("yyyy-MM-dd-hhmm");
 				if (excess <= 0) {
@@ -3277,7 +3277,7 @@ namespace DorlaNex
 				}
 			//sender day
 			}else if (variables.nameType == 6) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2 - path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("yyyy-MM-dd-hhmm");
 				if (excess <= 0) {
@@ -3287,7 +3287,7 @@ namespace DorlaNex
 				}
 			// month
 			}else if (variables.nameType == 7) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2 - path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("MM-dd-yyyy");
 				if (excess <= 0) {
@@ -3297,7 +3297,7 @@ namespace DorlaNex
 				}
 			// day sender subject
 			}else if (variables.nameType == 8) {
-				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + months_length + 2 - path_max_length;
+				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
 				string date_str = "";
 				date_str = msg_date.ToString ("yyyy-MM-dd");
 				if (excess <= 0) {
