@@ -2356,7 +2356,7 @@ namespace DorlaNex
 				var entries = new List<long>();
 				string[] strFiles = Directory.GetFileSystemEntries  (strFolderPath, "*", SearchOption.AllDirectories);
 				FileStream ostream = System.IO.File.Create (strOLMPath);
-				byte[] midcontent = new byte[10]{ 0x50, 0x4B, 0x03, 0x04, 0x2D, 0x00,0x00,0x08,0x00,0x00};
+				byte[] localHeaderStart = new byte[10]{ 0x50, 0x4B, 0x03, 0x04, 0x2D, 0x00,0x00,0x08,0x00,0x00};
 				var finalCnt = 0;
 				foreach (var file in strFiles)
 				{
@@ -2369,11 +2369,11 @@ namespace DorlaNex
 						finalCnt++;
 
 						entries.Add (ostream.Position);
-						ostream.Write (midcontent, 0, 10);
+						ostream.Write (localHeaderStart, 0, 10);
 
 						try{
-							byte[] olmsignature = new byte[4] { 0x23,0x3E,0xA7,0x4C};
-							ostream.Write (olmsignature, 0, 4);
+							byte[] dosDateTime = new byte[4] { 0x23,0x3E,0xA7,0x4C};
+							ostream.Write (dosDateTime, 0, 4);
 						}catch{}
 
 						int contentLength = 0;
@@ -2381,12 +2381,12 @@ namespace DorlaNex
 							if (info.Attributes != System.IO.FileAttributes.Directory) {
 								byte[] allbytes = System.IO.File.ReadAllBytes (file);
 								uint crc = Crc32.CountCrc (allbytes);
-								byte[] borderarr = new byte[4];
-								borderarr [3] = (byte)((crc >> 24) & 0xFF);
-								borderarr [2] = (byte)((crc >> 16) & 0xFF);
-								borderarr [1] = (byte)((crc >> 8) & 0xFF);
-								borderarr [0] = (byte)((crc & 0xFF));
-								ostream.Write (borderarr, 0, 4);
+								byte[] crcBytes = new byte[4];
+								crcBytes [3] = (byte)((crc >> 24) & 0xFF);
+								crcBytes [2] = (byte)((crc >> 16) & 0xFF);
+								crcBytes [1] = (byte)((crc >> 8) & 0xFF);
+								crcBytes [0] = (byte)((crc & 0xFF));
+								ostream.Write (crcBytes, 0, 4);
 								contentLength = allbytes.Length;
 							}
 							else {
@@ -2395,8 +2395,8 @@ namespace DorlaNex
 							}
 						}catch{}
 
-						byte[] zerobytes1 = new byte[8] { 0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF};
-						ostream.Write (zerobytes1, 0, 8);
+						byte[] zip64SizeMarkers = new byte[8] { 0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF};
+						ostream.Write (zip64SizeMarkers, 0, 8);
 
 						string filename1 = realpath;
 						short len = (short)System.Text.Encoding.UTF8.GetByteCount(filename1);
@@ -2404,12 +2404,12 @@ namespace DorlaNex
 						ostream.WriteByte(byte1);
 						var byte2 = (byte)(len >> 8);
 						ostream.WriteByte(byte2);
-						byte[] zerobytes2 = new byte[2]{0x14,0x00};
-						ostream.Write (zerobytes2, 0, 2);
+						byte[] extraFieldLength = new byte[2]{0x14,0x00};
+						ostream.Write (extraFieldLength, 0, 2);
 						byte[] filenameBytes = System.Text.Encoding.UTF8.GetBytes (filename1);
 						ostream.Write (filenameBytes, 0, filenameBytes.Length);
-						byte[] morezeros = new byte[4]{ 0x01, 0x00, 0x10, 0x00 };
-						ostream.Write (morezeros, 0, 4);
+						byte[] zip64ExtraHeader = new byte[4]{ 0x01, 0x00, 0x10, 0x00 };
+						ostream.Write (zip64ExtraHeader, 0, 4);
 
 						byte[] filesize = new byte[4];
 						filesize [3] = (byte)((contentLength >> 24) & 0xFF);
@@ -2429,7 +2429,7 @@ namespace DorlaNex
 					}catch{}
 				}
 				long lastentry = ostream.Position;
-				byte[] middlecontent1 = new byte[12]{ 0x50, 0x4B, 0x01, 0x02, 0x2D, 0x00,0x0A,0x00,0x00,0x08,0x00,0x00};
+				byte[] centralHeaderStart = new byte[12]{ 0x50, 0x4B, 0x01, 0x02, 0x2D, 0x00,0x0A,0x00,0x00,0x08,0x00,0x00};
 				int gcount = 0;
 				var entryCnt = 0;
 				foreach (var file in strFiles)
@@ -2441,11 +2441,11 @@ namespace DorlaNex
 						if (info.Attributes == System.IO.FileAttributes.Directory)
 							realpath = realpath + "/";
 						gcount++;
-						ostream.Write (middlecontent1, 0, 12);
+						ostream.Write (centralHeaderStart, 0, 12);
 
 						try{
-							byte[] olmsignature = new byte[4] { 0x23,0x3E,0xA7,0x4C};
-							ostream.Write (olmsignature, 0, 4);
+							byte[] dosDateTime = new byte[4] { 0x23,0x3E,0xA7,0x4C};
+							ostream.Write (dosDateTime, 0, 4);
 						} catch(Exception e) {
 							string strLogText = string.Format("{0} exception caught", e);
 							Log.WriteErrorLog(" " + strLogText + " COF04");
@@ -2456,12 +2456,12 @@ namespace DorlaNex
 							if (info.Attributes != System.IO.FileAttributes.Directory) {
 								byte[] allbytes = System.IO.File.ReadAllBytes (file);
 								uint crc = Crc32.CountCrc (allbytes);
-								byte[] borderarr = new byte[4];
-								borderarr [3] = (byte)((crc >> 24) & 0xFF);
-								borderarr [2] = (byte)((crc >> 16) & 0xFF);
-								borderarr [1] = (byte)((crc >> 8) & 0xFF);
-								borderarr [0] = (byte)((crc & 0xFF));
-								ostream.Write (borderarr, 0, 4);
+								byte[] crcBytes = new byte[4];
+								crcBytes [3] = (byte)((crc >> 24) & 0xFF);
+								crcBytes [2] = (byte)((crc >> 16) & 0xFF);
+								crcBytes [1] = (byte)((crc >> 8) & 0xFF);
+								crcBytes [0] = (byte)((crc & 0xFF));
+								ostream.Write (crcBytes, 0, 4);
 								contentLength = allbytes.Length;
 							}
 							else {
@@ -2469,8 +2469,8 @@ namespace DorlaNex
 								ostream.Write (zerobytes, 0, 4);
 							}
 						}catch{}
-						byte[] zerobytes1 = new byte[8] { 0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF};
-						ostream.Write (zerobytes1, 0, 8);
+						byte[] zip64SizeMarkers = new byte[8] { 0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF};
+						ostream.Write (zip64SizeMarkers, 0, 8);
 
 						string filename1 = realpath;
 						short len = (short)System.Text.Encoding.UTF8.GetByteCount(filename1);
@@ -2478,16 +2478,16 @@ namespace DorlaNex
 						ostream.WriteByte(byte1);
 						var byte2 = (byte)(len >> 8);
 						ostream.WriteByte(byte2);
-						byte[] zerobytes2 = new byte[2]{0x1C,0x00};
-						ostream.Write (zerobytes2, 0, 2);
+						byte[] extraFieldLength = new byte[2]{0x1C,0x00};
+						ostream.Write (extraFieldLength, 0, 2);
 						byte[] highbytes = new byte[8];
 						ostream.Write (highbytes,0,8);
-						byte[] more = new byte[6]{ 0xED,0x41,0xFF,0xFF,0xFF,0xFF};
-						ostream.Write (more, 0, 6);
+						byte[] externalAttributesAndOffset = new byte[6]{ 0xED,0x41,0xFF,0xFF,0xFF,0xFF};
+						ostream.Write (externalAttributesAndOffset, 0, 6);
 						byte[] filenameBytes = System.Text.Encoding.UTF8.GetBytes (filename1);
 						ostream.Write (filenameBytes, 0, filenameBytes.Length);
-						byte[] morezeros = new byte[4]{ 0x01, 0x00, 0x18, 0x00 };
-						ostream.Write (morezeros, 0, 4);
+						byte[] zip64ExtraHeader = new byte[4]{ 0x01, 0x00, 0x18, 0x00 };
+						ostream.Write (zip64ExtraHeader, 0, 4);
 
 						byte[] filesize = new byte[4];
 						filesize [3] = (byte)((contentLength >> 24) & 0xFF);
@@ -2500,16 +2500,16 @@ namespace DorlaNex
 						ostream.Write (zeromore, 0, 4);
 						ostream.Write (filesize, 0, 4);
 						ostream.Write (zeromore, 0, 4);
-						byte[] entriescount = new byte[8];
-						entriescount [7] = (byte)((entries [entryCnt] >> 56) & 0xFF);
-						entriescount [6] = (byte)((entries [entryCnt] >> 48) & 0xFF);
-						entriescount [5] = (byte)((entries [entryCnt] >> 40) & 0xFF);
-						entriescount [4] = (byte)((entries [entryCnt] >> 32) & 0xFF);
-						entriescount [3] = (byte)((entries [entryCnt] >> 24) & 0xFF);
-						entriescount [2] = (byte)((entries [entryCnt] >> 16) & 0xFF);
-						entriescount [1] = (byte)((entries [entryCnt] >> 8) & 0xFF);
-						entriescount [0] = (byte)((entries [entryCnt] & 0xFF));
-						ostream.Write (entriescount, 0, 8);
+						byte[] localHeaderOffset = new byte[8];
+						localHeaderOffset [7] = (byte)((entries [entryCnt] >> 56) & 0xFF);
+						localHeaderOffset [6] = (byte)((entries [entryCnt] >> 48) & 0xFF);
+						localHeaderOffset [5] = (byte)((entries [entryCnt] >> 40) & 0xFF);
+						localHeaderOffset [4] = (byte)((entries [entryCnt] >> 32) & 0xFF);
+						localHeaderOffset [3] = (byte)((entries [entryCnt] >> 24) & 0xFF);
+						localHeaderOffset [2] = (byte)((entries [entryCnt] >> 16) & 0xFF);
+						localHeaderOffset [1] = (byte)((entries [entryCnt] >> 8) & 0xFF);
+						localHeaderOffset [0] = (byte)((entries [entryCnt] & 0xFF));
+						ostream.Write (localHeaderOffset, 0, 8);
 						entryCnt++;
 					}catch{}
 				}
@@ -2529,16 +2529,16 @@ namespace DorlaNex
 				ostream.Write (zeros, 0, 4);
 				ostream.Write (centralDirectoryEntryCount, 0, 4);
 				ostream.Write (zeros, 0, 4);
-				byte[] centralDirectoryEndSize = new byte[8];
-				centralDirectoryEndSize [7] = (byte)(((endofcent - lastentry) >> 56) & 0xFF);
-				centralDirectoryEndSize [6] = (byte)(((endofcent - lastentry) >> 48) & 0xFF);
-				centralDirectoryEndSize [5] = (byte)(((endofcent - lastentry) >> 40) & 0xFF);
-				centralDirectoryEndSize [4] = (byte)(((endofcent - lastentry) >> 32) & 0xFF);
-				centralDirectoryEndSize [3] = (byte)(((endofcent - lastentry) >> 24) & 0xFF);
-				centralDirectoryEndSize [2] = (byte)(((endofcent - lastentry) >> 16) & 0xFF);
-				centralDirectoryEndSize [1] = (byte)(((endofcent - lastentry) >> 8) & 0xFF);
-				centralDirectoryEndSize [0] = (byte)(((endofcent - lastentry) & 0xFF));
-				ostream.Write (centralDirectoryEndSize, 0, 8);
+				byte[] centralDirectorySize = new byte[8];
+				centralDirectorySize [7] = (byte)(((endofcent - lastentry) >> 56) & 0xFF);
+				centralDirectorySize [6] = (byte)(((endofcent - lastentry) >> 48) & 0xFF);
+				centralDirectorySize [5] = (byte)(((endofcent - lastentry) >> 40) & 0xFF);
+				centralDirectorySize [4] = (byte)(((endofcent - lastentry) >> 32) & 0xFF);
+				centralDirectorySize [3] = (byte)(((endofcent - lastentry) >> 24) & 0xFF);
+				centralDirectorySize [2] = (byte)(((endofcent - lastentry) >> 16) & 0xFF);
+				centralDirectorySize [1] = (byte)(((endofcent - lastentry) >> 8) & 0xFF);
+				centralDirectorySize [0] = (byte)(((endofcent - lastentry) & 0xFF));
+				ostream.Write (centralDirectorySize, 0, 8);
 				byte[] centralDirectoryOffset = new byte[8];
 				centralDirectoryOffset [7] = (byte)((lastentry >> 56) & 0xFF);
 				centralDirectoryOffset [6] = (byte)((lastentry >> 48) & 0xFF);
@@ -2549,9 +2549,9 @@ namespace DorlaNex
 				centralDirectoryOffset [1] = (byte)((lastentry >> 8) & 0xFF);
 				centralDirectoryOffset [0] = (byte)((lastentry & 0xFF));
 				ostream.Write (centralDirectoryOffset, 0, 8);
-				byte[] centralDirectoryEnd1 = new byte[4]{ 0x50, 0x4B, 0x06, 0x07 };
+				byte[] zip64LocatorSignature = new byte[4]{ 0x50, 0x4B, 0x06, 0x07 };
 				try{
-					ostream.Write(centralDirectoryEnd1 , 0, centralDirectoryEnd1.Length);
+					ostream.Write(zip64LocatorSignature , 0, zip64LocatorSignature.Length);
 				}
 				catch
 				{
