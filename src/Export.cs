@@ -73,7 +73,6 @@ namespace DorlaNex
 						}
 						variables.foldercount++;
 						variables.folder = node.FullPath.Replace('\\',System.IO.Path.DirectorySeparatorChar);
-						destPath = null;
 						destPath = variables.destination;
 						foreach (string folder in node.Tag.Split ("\\")) 
 						{
@@ -149,12 +148,9 @@ namespace DorlaNex
 						List<Aspose.Email.Storage.Pst.FolderInfo> pstfolders = pstStorage.RootFolder.GetSubFolders ();
 						ext_file_path = null;
 						if (variables.exportType == "MBOX") {
-							string destPath = null;
-							destPath = variables.destination;
+							string destPath = variables.destination;
 							variables.exportStatus = "In Progress";
-							string[] foldername = (node.Tag.Split ("\\"));
-							int foldercount = foldername.Length;
-							foreach (string folder in foldername) {
+							foreach (string folder in node.Tag.Split ("\\")) {
 								destPath = System.IO.Path.Combine (destPath, folder);
 								if (!System.IO.Directory.Exists (destPath)) {
 									System.IO.Directory.CreateDirectory (destPath);
@@ -171,8 +167,7 @@ namespace DorlaNex
 								Log.WriteLog ("Folder : " + node.FullPath + " not converted : " + e.Message);
 							}
 						} else if (variables.exportType == "Thunderbird") {
-							string destPath = null;
-							destPath = System.IO.Path.Combine (variables.destination, "PSTWizard_" + System.IO.Path.GetFileName (variables.destination) + ".sbd");
+							string destPath = System.IO.Path.Combine (variables.destination, "PSTWizard_" + System.IO.Path.GetFileName (variables.destination) + ".sbd");
 							if (!System.IO.Directory.Exists (destPath)) {
 								System.IO.Directory.CreateDirectory (destPath);
 							}
@@ -243,7 +238,7 @@ namespace DorlaNex
 					if (childinfo.RetrieveFullPath () == node.FullPath) {
 						variables.emailperfolderCount = 0;
 						try {
-							messageInfoCol = (childinfo.GetContents ());
+							messageInfoCol = childinfo.GetContents ();
 							if (messageInfoCol != null) 
 							{
 								foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) {
@@ -338,7 +333,6 @@ namespace DorlaNex
 
 											if (variables.exportType == "PDF") 
 											{
-												int strLength = ext_file_path.Length;
 												string filePath = "";
 												try {
 													filePath = ext_file_path.Replace (".html", ".pdf");
@@ -413,7 +407,6 @@ namespace DorlaNex
 											}
 											if (variables.exportType == "DOC") 
 											{
-												int strLength = ext_file_path.Length;
 												string filePath = "";
 												try {
 													filePath = ext_file_path.Replace (".html", ".doc");
@@ -450,7 +443,6 @@ namespace DorlaNex
 											}
 											if (variables.exportType == "TXT") 
 											{
-												int strLength = ext_file_path.Length;
 												string filePath = "";
 												try {
 													filePath = ext_file_path.Replace (".html", ".txt");
@@ -601,8 +593,7 @@ namespace DorlaNex
 												continue;
 											}
 											{
-												string saveFilePathCSV = null;
-												saveFilePathCSV =  Path.Combine(destPath ,Path.GetFileName(destPath) + variables.ext);
+												string saveFilePathCSV = Path.Combine(destPath ,Path.GetFileName(destPath) + variables.ext);
 												if (!File.Exists(saveFilePathCSV)) {
 													string csvheader = "\"Date\",\"Subject\",\"Body\",\"From:\",\"To:\",\"CC:\",\"Attachments:\",\"Attachments Path:\"";
 													File.WriteAllText(saveFilePathCSV, csvheader, Encoding.UTF8);
@@ -663,7 +654,7 @@ namespace DorlaNex
 
 					try {
 						variables.emailperfolderCount = 0;
-						messageInfoCol = (childinfo.GetContents ());
+						messageInfoCol = childinfo.GetContents ();
 						if (messageInfoCol != null) {
 							foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) 
 							{
@@ -752,7 +743,6 @@ namespace DorlaNex
 						variables.foldercount++;
 						variables.folder = node.FullPath.Replace('\\',System.IO.Path.DirectorySeparatorChar);
 
-						destPath = null;
 						destPath = variables.destination;
 						foreach (string folder in node.Tag.Split ("\\")) 
 						{
@@ -814,7 +804,7 @@ namespace DorlaNex
 						variables.contactperfolderCount = 0;
 						try 
 						{
-							messageInfoCol = (childinfo.GetContents ());
+							messageInfoCol = childinfo.GetContents ();
 							if (messageInfoCol != null) 
 							{
 								foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) {
@@ -823,16 +813,15 @@ namespace DorlaNex
 									}
 									Aspose.Email.Mapi.MapiContact contact = null;
 									try {
-										contact = (Aspose.Email.Mapi.MapiContact)(exportpst.ExtractMessage (messageInfo).ToMapiMessageItem ());
+										contact = (Aspose.Email.Mapi.MapiContact)exportpst.ExtractMessage (messageInfo).ToMapiMessageItem ();
 										variables.item = "Contact - " + contact.NameInfo.DisplayName;
 									}catch{
 										continue;
 									}
 									string filepath = null;
-									string fileName = "";
-									fileName = contact.NameInfo.Surname + "_" + contact.NameInfo.GivenName;
+									string fileName = contact.NameInfo.Surname + "_" + contact.NameInfo.GivenName;
 									foreach (Char invalidFileNameChar in Path.GetInvalidFileNameChars()) {
-										fileName = fileName.Replace((invalidFileNameChar).ToString (), "_");
+										fileName = fileName.Replace(invalidFileNameChar.ToString (), "_");
 									}
 									filepath = destPath + System.IO.Path.DirectorySeparatorChar + fileName + "[" + variables.contactCount.ToString () + "]" + variables.ext;
 									try {
@@ -888,7 +877,7 @@ namespace DorlaNex
 						variables.calendarperfolderCount = 0;
 						try 
 						{
-							messageInfoCol = (childinfo.GetContents ());
+							messageInfoCol = childinfo.GetContents ();
 							if (messageInfoCol != null) 
 							{
 								foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) {
@@ -897,15 +886,14 @@ namespace DorlaNex
 									}
 									Aspose.Email.Mapi.MapiCalendar calendar = null;
 									try {
-										calendar = (Aspose.Email.Mapi.MapiCalendar)(exportpst.ExtractMessage (messageInfo).ToMapiMessageItem ());
+										calendar = (Aspose.Email.Mapi.MapiCalendar)exportpst.ExtractMessage (messageInfo).ToMapiMessageItem ();
 										variables.item = "Calendar - " + calendar.Subject;
 									} catch {
 										continue;
 									}
-									string fileName = "";
-									fileName = calendar.Subject ?? "";
+									string fileName = calendar.Subject ?? "";
 									foreach (Char invalidFileNameChar in Path.GetInvalidFileNameChars()) {
-										fileName = fileName.Replace((invalidFileNameChar).ToString (), "_");
+										fileName = fileName.Replace(invalidFileNameChar.ToString (), "_");
 									}
 
 									filepath = destPath + System.IO.Path.DirectorySeparatorChar + fileName + "["+ variables.calendarCount.ToString () + "]" + variables.ext;
@@ -1004,8 +992,7 @@ namespace DorlaNex
 							int count = 0;
 							foreach (string folder in node.Tag.Split ("\\")) {
 								if (count == 0) {
-									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
-									rt = localPST.RootFolder.GetSubFolder (System.IO.Path.GetFileNameWithoutExtension (pstfile));
+									Aspose.Email.Storage.Pst.FolderInfo rt = localPST.RootFolder.GetSubFolder (System.IO.Path.GetFileNameWithoutExtension (pstfile));
 									if (rt == null) {
 										rootfolder = localPST.RootFolder.AddSubFolder (System.IO.Path.GetFileNameWithoutExtension (pstfile));
 									} else {
@@ -1014,8 +1001,7 @@ namespace DorlaNex
 									parentfolder = rootfolder;
 									count++;
 								} else {
-									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
-									rt = parentfolder.GetSubFolder (folder);
+									Aspose.Email.Storage.Pst.FolderInfo rt = parentfolder.GetSubFolder (folder);
 
 									if (rt == null) {
 										if (count > 1) {
@@ -1039,18 +1025,16 @@ namespace DorlaNex
 							int count = 0;
 							foreach (string folder in node.Tag.Split ("\\")) {
 								if (count == 0) {
-									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
-									rt = exportpst.RootFolder.GetSubFolder (System.IO.Path.GetFileName (pstfile));
+									Aspose.Email.Storage.Pst.FolderInfo rt = exportpst.RootFolder.GetSubFolder (System.IO.Path.GetFileName (pstfile));
 									if (rt == null) {
-										rootfolder = exportpst.RootFolder.AddSubFolder (System.IO.Path.GetFileName (System.IO.Path.GetFileName (pstfile)));
+										rootfolder = exportpst.RootFolder.AddSubFolder (System.IO.Path.GetFileName (pstfile));
 									} else {
 										rootfolder = rt;
 									}
 									parentfolder = rootfolder;
 									count++;
 								} else {
-									Aspose.Email.Storage.Pst.FolderInfo rt = new Aspose.Email.Storage.Pst.FolderInfo ();
-									rt = parentfolder.GetSubFolder (folder);
+									Aspose.Email.Storage.Pst.FolderInfo rt = parentfolder.GetSubFolder (folder);
 
 									if (rt == null) {
 										if (count > 1) {
@@ -1115,7 +1099,7 @@ namespace DorlaNex
 					variables.contactperfolderCount = 0;
 					try 
 					{
-						messageInfoCol = (childinfo.GetContents ());
+						messageInfoCol = childinfo.GetContents ();
 						if (messageInfoCol != null) 
 						{
 							foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) 
@@ -1211,7 +1195,7 @@ namespace DorlaNex
 					variables.emailperfolderCount = 0;
 					try 
 					{
-						messageInfoCol = (childinfo.GetContents ());
+						messageInfoCol = childinfo.GetContents ();
 						if (messageInfoCol != null) 
 						{
 							foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) 
@@ -1281,7 +1265,7 @@ namespace DorlaNex
 					variables.contactperfolderCount = 0;
 					try 
 					{
-						messageInfoCol = (childinfo.GetContents ());
+						messageInfoCol = childinfo.GetContents ();
 						if(messageInfoCol != null)
 						{
 							foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) {
@@ -1323,8 +1307,7 @@ namespace DorlaNex
 									string calendarpath = "";
 									try{
 										calendarpath = destPath + "/Calendar_" + variables.calendarperfolderCount.ToString() + ".ics";
-										string allcalendarpath = "";
-										allcalendarpath = destPath + "/AllCalendars.ics";
+										string allcalendarpath = destPath + "/AllCalendars.ics";
 										Aspose.Email.Mapi.MapiCalendar calendar = (Aspose.Email.Mapi.MapiCalendar)mapiMessage.ToMapiMessageItem ();
 										if (calendar == null) {
 											break;
@@ -1475,16 +1458,14 @@ namespace DorlaNex
 										}
 									}
 									temp2 = temp2 + "OPFAttachmentContentExtension=\"" + fileextension + "\" ";
-									String byteString = "E4";
 
-									string size = bytes.ToString(byteString);
+									string size = bytes.ToString("E4");
 									temp2 = temp2 + "OPFAttachmentContentFileSize=\"" + size + "\" ";
 									if(cid.Length >0)
 										temp2 = temp2 + "OPFAttachmentContentID=\"" + cid + "\" ";
 									temp2 = temp2 + "OPFAttachmentContentType=\"" + inlineAttach.MimeTag + "\" ";
 									temp2 = temp2 + "OPFAttachmentName=\"" + System.Security.SecurityElement.Escape(fileName) + "\" ";
-									string URLPath = string.Empty;
-									URLPath = finalFileName.Remove(0, variables.destination.Length+1);
+									string URLPath = finalFileName.Remove(0, variables.destination.Length+1);
 									URLPath = URLPath.Replace("\\", "/");
 									temp2 = temp2 + "OPFAttachmentURL=\"" + System.Security.SecurityElement.Escape(URLPath) + "\"></messageAttachment>";
 									temp += temp2;
@@ -1507,7 +1488,6 @@ namespace DorlaNex
 								long bytes = new System.IO.FileInfo(strSaveFinalPath).Length;
 								temp2 = "<messageAttachment xml:space=\"preserve\" ";
 								string fileextension = string.Empty;
-								fileextension = string.Empty;
 
 								int index = mailmsgAttachment.Name.LastIndexOf(".");
 								if (index !=  -1)
@@ -1516,13 +1496,11 @@ namespace DorlaNex
 								}
 
 								temp2 = temp2 + "OPFAttachmentContentExtension=\"" + fileextension + "\" ";
-								String byteString = "E4";
-								string size = bytes.ToString(byteString);
+								string size = bytes.ToString("E4");
 								temp2 = temp2 + "OPFAttachmentContentFileSize=\"" + size + "\" ";
 								temp2 = temp2 + "OPFAttachmentContentType=\"" + mailmsgAttachment.ContentType.MediaType + "\" ";
 								temp2 = temp2 + "OPFAttachmentName=\"" + System.Security.SecurityElement.Escape(mailmsgAttachment.Name) + "\" ";
-								string URLPath = string.Empty;
-								URLPath = strSaveFinalPath.Remove(0, variables.destination.Length+1);
+								string URLPath = strSaveFinalPath.Remove(0, variables.destination.Length+1);
 								URLPath = URLPath.Replace("\\", "/");
 								temp2 = temp2 + "OPFAttachmentURL=\"" + System.Security.SecurityElement.Escape(URLPath) + "\"></messageAttachment>";
 								temp += temp2;
@@ -1692,8 +1670,7 @@ namespace DorlaNex
 					int end_index = str.IndexOf(temp2, index);
 					end_index = end_index + temp2.Length;
 					str = str.Remove(index, end_index - index);
-					string temp = string.Empty;
-					temp = temp1 + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + temp2;
+					string temp = temp1 + " xml:space=\"preserve\">" + System.Security.SecurityElement.Escape(mapiMessage.Subject) + temp2;
 					str = str.Insert(index, temp);
 				}
 				catch (Exception ex)
@@ -1713,8 +1690,7 @@ namespace DorlaNex
 					end_index = end_index + temp2.Length;
 					str = str.Remove(index, end_index - index);
 					string datestring = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
-					string temp = string.Empty;
-					temp = temp1 + " xml:space=\"preserve\">" + datestring + temp2;
+					string temp = temp1 + " xml:space=\"preserve\">" + datestring + temp2;
 					str = str.Insert(index, temp);
 				}
 				catch (Exception ex)
@@ -1734,8 +1710,7 @@ namespace DorlaNex
 					end_index = end_index + temp2.Length;
 					str = str.Remove(index, end_index - index);
 					string datestring = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
-					string temp = string.Empty;
-					temp = temp1 + " xml:space=\"preserve\">" + datestring + temp2;
+					string temp = temp1 + " xml:space=\"preserve\">" + datestring + temp2;
 					str = str.Insert(index, temp);
 				}
 				catch (Exception ex)
@@ -1755,8 +1730,7 @@ namespace DorlaNex
 					end_index = end_index + temp2.Length;
 					str = str.Remove(index, end_index - index);
 					string datestring = mapiMessage.DeliveryTime.Year.ToString() + "-" + mapiMessage.DeliveryTime.Month.ToString() + "-" + mapiMessage.DeliveryTime.Day.ToString() + "T" + mapiMessage.DeliveryTime.Hour.ToString() + ":" + mapiMessage.DeliveryTime.Minute.ToString() + ":" + mapiMessage.DeliveryTime.Second.ToString();
-					string temp = string.Empty;
-					temp = temp1 + " xml:space=\"preserve\">" + datestring + temp2;
+					string temp = temp1 + " xml:space=\"preserve\">" + datestring + temp2;
 					str = str.Insert(index, temp);
 				}
 				catch (Exception ex)
@@ -1775,8 +1749,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + "1" + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + "1" + temp2;
 						str = str.Insert(index, temp);
 					}
 					catch (Exception ex)
@@ -1867,8 +1840,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1889,8 +1861,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1911,8 +1882,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1933,8 +1903,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1955,8 +1924,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1977,8 +1945,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -1999,8 +1966,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2021,8 +1987,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2043,8 +2008,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2066,9 +2030,8 @@ namespace DorlaNex
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
 						string temp = "<OPFContactCopyDefaultEmailAddress xml:space=\"preserve\">";
-						string contactDefaultEmail = value;
 						temp += "<contactEmailAddress xml:space=\"preserve\" ";
-						temp = temp + "OPFContactEmailAddressAddress=\"" + contactDefaultEmail + "\" ";
+						temp = temp + "OPFContactEmailAddressAddress=\"" + value + "\" ";
 						temp += "OPFContactEmailAddressIsDefault=\"1\" OPFContactEmailAddressType=\"0\">";
 						temp += "</contactEmailAddress>";
 						temp += "</OPFContactCopyDefaultEmailAddress>";
@@ -2092,8 +2055,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2114,8 +2076,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2136,8 +2097,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2158,8 +2118,7 @@ namespace DorlaNex
 						int end_index = str.IndexOf(temp2, index);
 						end_index = end_index + temp2.Length;
 						str = str.Remove(index, end_index - index);
-						string temp = string.Empty;
-						temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
+						string temp = temp1 + " xml:space=\"preserve\">" + value + temp2;
 						str = str.Insert(index, temp);
 					}
 				}
@@ -2220,7 +2179,6 @@ namespace DorlaNex
 					}
 					if (node.PST == pstfile && node.MSGCount >0)
 					{
-						destPath = null;
 						destPath = variables.destination;
 						variables.foldercount++;
 						variables.folder = node.FullPath.Replace('\\',System.IO.Path.DirectorySeparatorChar);
@@ -2357,16 +2315,13 @@ namespace DorlaNex
 				string[] strFiles = Directory.GetFileSystemEntries  (strFolderPath, "*", SearchOption.AllDirectories);
 				FileStream ostream = System.IO.File.Create (strOLMPath);
 				byte[] localHeaderStart = new byte[10]{ 0x50, 0x4B, 0x03, 0x04, 0x2D, 0x00,0x00,0x08,0x00,0x00};
-				var finalCnt = 0;
 				foreach (var file in strFiles)
 				{
 					try{
 						FileInfo info = new FileInfo (file);
-						string realpath = string.Empty;
-						realpath = file.Remove (0, strFolderPath.Length + 1);
+						string realpath = file.Remove (0, strFolderPath.Length + 1);
 						if (info.Attributes == System.IO.FileAttributes.Directory)
 							realpath = realpath + "/";
-						finalCnt++;
 
 						entries.Add (ostream.Position);
 						ostream.Write (localHeaderStart, 0, 10);
@@ -2398,15 +2353,12 @@ namespace DorlaNex
 						byte[] zip64SizeMarkers = new byte[8] { 0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF};
 						ostream.Write (zip64SizeMarkers, 0, 8);
 
-						string filename1 = realpath;
-						short len = (short)System.Text.Encoding.UTF8.GetByteCount(filename1);
-						var byte1 = (byte)len;
-						ostream.WriteByte(byte1);
-						var byte2 = (byte)(len >> 8);
-						ostream.WriteByte(byte2);
+						short len = (short)System.Text.Encoding.UTF8.GetByteCount(realpath);
+						ostream.WriteByte((byte)len);
+						ostream.WriteByte((byte)(len >> 8));
 						byte[] extraFieldLength = new byte[2]{0x14,0x00};
 						ostream.Write (extraFieldLength, 0, 2);
-						byte[] filenameBytes = System.Text.Encoding.UTF8.GetBytes (filename1);
+						byte[] filenameBytes = System.Text.Encoding.UTF8.GetBytes (realpath);
 						ostream.Write (filenameBytes, 0, filenameBytes.Length);
 						byte[] zip64ExtraHeader = new byte[4]{ 0x01, 0x00, 0x10, 0x00 };
 						ostream.Write (zip64ExtraHeader, 0, 4);
@@ -2430,17 +2382,14 @@ namespace DorlaNex
 				}
 				long lastentry = ostream.Position;
 				byte[] centralHeaderStart = new byte[12]{ 0x50, 0x4B, 0x01, 0x02, 0x2D, 0x00,0x0A,0x00,0x00,0x08,0x00,0x00};
-				int gcount = 0;
 				var entryCnt = 0;
 				foreach (var file in strFiles)
 				{
 					try {
 						FileInfo info = new FileInfo (file);
-						string realpath = string.Empty;
-						realpath = file.Remove (0, strFolderPath.Length + 1);
+						string realpath = file.Remove (0, strFolderPath.Length + 1);
 						if (info.Attributes == System.IO.FileAttributes.Directory)
 							realpath = realpath + "/";
-						gcount++;
 						ostream.Write (centralHeaderStart, 0, 12);
 
 						try{
@@ -2472,19 +2421,16 @@ namespace DorlaNex
 						byte[] zip64SizeMarkers = new byte[8] { 0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF,0xFF};
 						ostream.Write (zip64SizeMarkers, 0, 8);
 
-						string filename1 = realpath;
-						short len = (short)System.Text.Encoding.UTF8.GetByteCount(filename1);
-						var byte1 = (byte)len;
-						ostream.WriteByte(byte1);
-						var byte2 = (byte)(len >> 8);
-						ostream.WriteByte(byte2);
+						short len = (short)System.Text.Encoding.UTF8.GetByteCount(realpath);
+						ostream.WriteByte((byte)len);
+						ostream.WriteByte((byte)(len >> 8));
 						byte[] extraFieldLength = new byte[2]{0x1C,0x00};
 						ostream.Write (extraFieldLength, 0, 2);
 						byte[] highbytes = new byte[8];
 						ostream.Write (highbytes,0,8);
 						byte[] externalAttributesAndOffset = new byte[6]{ 0xED,0x41,0xFF,0xFF,0xFF,0xFF};
 						ostream.Write (externalAttributesAndOffset, 0, 6);
-						byte[] filenameBytes = System.Text.Encoding.UTF8.GetBytes (filename1);
+						byte[] filenameBytes = System.Text.Encoding.UTF8.GetBytes (realpath);
 						ostream.Write (filenameBytes, 0, filenameBytes.Length);
 						byte[] zip64ExtraHeader = new byte[4]{ 0x01, 0x00, 0x18, 0x00 };
 						ostream.Write (zip64ExtraHeader, 0, 4);
@@ -2714,7 +2660,7 @@ namespace DorlaNex
 					variables.contactperfolderCount = 0;
 					try 
 					{
-						messageInfoCol = (childinfo.GetContents ());
+						messageInfoCol = childinfo.GetContents ();
 						if(messageInfoCol != null)
 						{
 							foreach (Aspose.Email.Storage.Pst.MessageInfo messageInfo in messageInfoCol) {
@@ -2823,8 +2769,7 @@ namespace DorlaNex
 							break;
 						}
 
-						string folderName = null;
-						folderName = variables.rootname;
+						string folderName = variables.rootname;
 
 						Aspose.Email.Clients.Imap.ImapFolderInfo Info = null;
 						variables.imapClient.ExistFolder (folderName, out Info);
@@ -2918,8 +2863,7 @@ namespace DorlaNex
 
 				variables.emailCount = 0;
 				variables.mboxfile = node.FullPath;
-				string folderName = null;
-				folderName = variables.rootname;
+				string folderName = variables.rootname;
 
 				Aspose.Email.Clients.Imap.ImapFolderInfo Info = null;
 				variables.imapClient.ExistFolder (folderName, out Info);
@@ -3049,7 +2993,7 @@ namespace DorlaNex
 				gs1.SetFillOpacity(0.5f);
 				over.SetExtGState(gs1);
 
-				new iText.Layout.Canvas(over, pdf, pdf.GetDefaultPageSize() as iText.Kernel.Geom.Rectangle).ShowTextAligned (p, 297, 450, 1, TextAlignment.CENTER, VerticalAlignment.TOP, 0);
+				new iText.Layout.Canvas(over, pdf, pdf.GetDefaultPageSize()).ShowTextAligned (p, 297, 450, 1, TextAlignment.CENTER, VerticalAlignment.TOP, 0);
 				over.RestoreState();
 			}
 			pdf.Close();
@@ -3067,7 +3011,7 @@ namespace DorlaNex
 				char separator = ',';
 				try
 				{
-					System.DateTime receivedDate = (System.DateTime)mapiMessageObj.DeliveryTime;
+					System.DateTime receivedDate = mapiMessageObj.DeliveryTime;
 					messageString += quote.ToString() + receivedDate.ToString() + quote.ToString() + separator.ToString();
 				}
 				catch
@@ -3197,14 +3141,13 @@ namespace DorlaNex
 			}
 
 			string name;
-			int msg_count = message_num;
 			DateTime msg_date = msg.DeliveryTime;
 			int folder_name_len = folder_name.Length;
 			int pad_len = file_ext.Length + 1;
-			name = get_email_file_name (msg_from, msg_subject, msg_date, folder_name_len, pad_len, msg_count);
+			name = get_email_file_name (msg_from, msg_subject, msg_date, folder_name_len, pad_len, message_num);
 			foreach (Char invalidFileNameChar in invalidChars)
 			{
-				name = name.Replace((invalidFileNameChar).ToString(), "_");
+				name = name.Replace(invalidFileNameChar.ToString(), "_");
 			}
 			return (folder_name + System.IO.Path.DirectorySeparatorChar + name + file_ext);
 		}
@@ -3218,8 +3161,7 @@ namespace DorlaNex
 			//subject day
 			if (variables.nameType == 0) {
 				int excess = folder_name_len + pad_len + subject_length - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("dd-MM-yyyy");
+				string date_str = msg_date.ToString ("dd-MM-yyyy");
 				if (excess <= 0) {
 					email_name = msg_subject + "-" + date_str;
 				} else {
@@ -3228,8 +3170,7 @@ namespace DorlaNex
 			//sender subject day
 			} else if (variables.nameType == 1) {
 				int excess = folder_name_len + pad_len + subject_length + date_length + 1 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("yyyy-MM-dd");
+				string date_str = msg_date.ToString ("yyyy-MM-dd");
 				if (excess <= 0) {
 					email_name = msg_from + "-" + msg_subject + "-" + date_str;
 				} else {
@@ -3238,8 +3179,7 @@ namespace DorlaNex
 			//sender subject day
 			} else if (variables.nameType == 2) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2- path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("dd-MM-yyyy");
+				string date_str = msg_date.ToString ("dd-MM-yyyy");
 				if (excess <= 0) {
 					email_name = msg_from + "-"  + msg_subject+ "-" + date_str;
 				} else {
@@ -3248,8 +3188,7 @@ namespace DorlaNex
 			//day sender subject
 			} else if (variables.nameType == 3) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("dd-MM-yyyy");
+				string date_str = msg_date.ToString ("dd-MM-yyyy");
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_from + "-" + msg_subject;
 				} else {
@@ -3258,8 +3197,7 @@ namespace DorlaNex
 			//date and time sender subject
 			}else if (variables.nameType == 4) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("yyyy-MM-dd hh:mm:ss");
+				string date_str = msg_date.ToString ("yyyy-MM-dd hh:mm:ss");
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_from + "-" + msg_subject;
 				} else {
@@ -3268,8 +3206,7 @@ namespace DorlaNex
 			// day
 			}else if (variables.nameType == 5) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("yyyy-MM-dd-hhmm");
+				string date_str = msg_date.ToString ("yyyy-MM-dd-hhmm");
 				if (excess <= 0) {
 					email_name = date_str;
 				} else {
@@ -3278,8 +3215,7 @@ namespace DorlaNex
 			//sender day
 			}else if (variables.nameType == 6) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("yyyy-MM-dd-hhmm");
+				string date_str = msg_date.ToString ("yyyy-MM-dd-hhmm");
 				if (excess <= 0) {
 					email_name = msg_from + "-" + date_str;
 				} else {
@@ -3288,8 +3224,7 @@ namespace DorlaNex
 			// month
 			}else if (variables.nameType == 7) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("MM-dd-yyyy");
+				string date_str = msg_date.ToString ("MM-dd-yyyy");
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_subject + "-" + msg_from;
 				} else {
@@ -3298,8 +3233,7 @@ namespace DorlaNex
 			// day sender subject
 			}else if (variables.nameType == 8) {
 				int excess = folder_name_len + pad_len + msg_from.Length + subject_length + date_length + 2 - path_max_length;
-				string date_str = "";
-				date_str = msg_date.ToString ("yyyy-MM-dd");
+				string date_str = msg_date.ToString ("yyyy-MM-dd");
 				if (excess <= 0) {
 					email_name = date_str + "-" + msg_from + "-" + msg_subject;
 				} else {

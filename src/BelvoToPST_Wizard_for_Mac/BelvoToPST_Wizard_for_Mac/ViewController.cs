@@ -829,8 +829,7 @@ namespace DorlaNex
 				foreach (FolderInfo subfolder in fi.GetSubFolders())
 				{
 					int count = subfolder.ContentCount;
-					String strTag = null;
-					strTag = node.Tag.Replace(Path.DirectorySeparatorChar, '\\');
+					String strTag = node.Tag.Replace(Path.DirectorySeparatorChar, '\\');
 					Console.WriteLine(strTag + "   " + subfolder.DisplayName + "   " + subfolder.RetrieveFullPath());
 					strTag.Replace(Path.GetFileName(variables.currentPST), "");
 					Node pn = new Node(subfolder.DisplayName + " (" + count + ")", strTag + "\\" + subfolder.DisplayName, subfolder.RetrieveFullPath(), count, "pstdir", variables.currentPST, subfolder.ContainerClass);
